@@ -1,0 +1,11 @@
+/*
+ * An empty attribute whose constructor accepts a Type and stores nothing.
+ */
+using System;
+
+public sealed class MonoPInvokeCallbackAttribute : Attribute
+{
+    public MonoPInvokeCallbackAttribute(Type type)
+    {
+    }
+}
