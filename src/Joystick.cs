@@ -14,6 +14,54 @@ public enum JoystickMode
     Vertical,
 }
 
+/// <summary>
+/// Base of the on-screen joysticks: receives the pointer events through virtual handlers that the
+/// subclasses override, and exposes the clamped input vector as Horizontal and Vertical.
+/// </summary>
+public abstract class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler
+{
+    public RectTransform background;
+    public RectTransform handle;
+
+    /// <summary>
+    /// How far the handle travels, as a share of the background's radius.
+    /// </summary>
+    public float handleLimit = 1f;
+    public JoystickMode joystickMode = JoystickMode.AllAxis;
+
+    protected Vector2 inputVector = Vector2.zero;
+
+    public float Horizontal { get { return inputVector.x; } }
+    public float Vertical { get { return inputVector.y; } }
+
+    public virtual void OnDrag(PointerEventData eventData)
+    {
+    }
+
+    public virtual void OnPointerDown(PointerEventData eventData)
+    {
+    }
+
+    public virtual void OnPointerUp(PointerEventData eventData)
+    {
+    }
+
+    /// <summary>
+    /// Zeroes the axis the mode does not allow, so a Horizontal joystick never reports Vertical.
+    /// </summary>
+    protected void ClampJoystick()
+    {
+        if (joystickMode == JoystickMode.Horizontal)
+        {
+            inputVector = new Vector2(inputVector.x, 0f);
+        }
+        if (joystickMode == JoystickMode.Vertical)
+        {
+            inputVector = new Vector2(0f, inputVector.y);
+        }
+    }
+}
+
 //MOBILE
 public class FixedJoystick : Joystick
 {

@@ -1,0 +1,5 @@
+// The start: see README. Filled in by the example scenes.
+public static class Program
+{
+    public static void Main() { }
+}

@@ -1,0 +1,105 @@
+// Stand-in for Unity's RectTransform, the uGUI components and the UI event types, written for the
+// game scripts in src/. It is not Unity's code: only the members the scripts call. Nothing is
+// drawn and no events are raised by the stand-in; tests call the handlers themselves.
+namespace UnityEngine
+{
+    // A UI transform. No layout is done: anchoredPosition is the x,y of the local position.
+    public class RectTransform : Transform
+    {
+        public Vector2 sizeDelta;
+
+        public Vector2 anchoredPosition
+        {
+            get { Vector3 p = localPosition; return new Vector2(p.x, p.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+    }
+
+    public static class RectTransformUtility
+    {
+        // A null camera (also `new Camera()`, which is not on a GameObject) means an overlay canvas,
+        // where world and screen coordinates are the same.
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            if (cam == null) return new Vector2(worldPoint.x, worldPoint.y);
+            Vector3 s = cam.WorldToScreenPoint(worldPoint);
+            return new Vector2(s.x, s.y);
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : MonoBehaviour
+    {
+        public Color color = new Color(1f, 1f, 1f, 1f);
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+    }
+
+    public struct SpriteState
+    {
+        public Sprite highlightedSprite;
+        public Sprite pressedSprite;
+        public Sprite selectedSprite;
+        public Sprite disabledSprite;
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable = true;
+        public SpriteState spriteState;
+    }
+
+    public class Button : Selectable
+    {
+    }
+
+    public class Slider : Selectable
+    {
+        public float minValue = 0f;
+        public float maxValue = 1f;
+        float current;
+
+        // Kept within [minValue, maxValue], as in Unity.
+        public float value
+        {
+            get { return current; }
+            set { current = value < minValue ? minValue : value > maxValue ? maxValue : value; }
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current { get; set; }
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public Vector2 position;
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData() : base(null) { } // host side convenience
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+}

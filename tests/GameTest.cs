@@ -1,0 +1,53 @@
+// Shared start of every test: a fresh engine and its own save folder, and small scene-building helpers.
+using System;
+using System.IO;
+using UnityEngine;
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Host.Reset(dataPath);
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+
+    // A level as PlayerManager runs it: a camera, the manager on ground 10 wide (top at y 0) and a save
+    // with 3 lives; Fred is spawned on the first frame.
+    protected static PlayerManager Level(float x = 0f, float y = 0.5f)
+    {
+        Prefabs.MainCamera();
+        Prefabs.Ground(0f, -0.5f, 10f, 1f);
+        PlayerManager manager = Prefabs.PlayerManager(x, y);
+        Directory.CreateDirectory(Application.persistentDataPath);
+        SaveManager save = manager.GetComponent<SaveManager>();
+        save.NewGame();
+        Host.Step();
+        return manager;
+    }
+
+    protected static GameObject Hero { get { return GameObject.FindGameObjectWithTag("Player"); } }
+
+    // Holds a key for the given time, then lets it go.
+    protected static void Hold(KeyCode key, float seconds)
+    {
+        Input.PressKey(key);
+        Host.RunSeconds(seconds);
+        Input.ReleaseKey(key);
+        Host.Step();
+    }
+
+    // A new object in the scene with the given components, placed at (x, y).
+    protected static GameObject Make(string name, float x = 0f, float y = 0f, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.position = new Vector3(x, y, 0f);
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+}
