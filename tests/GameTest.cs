@@ -1,14 +1,27 @@
 // Shared start of every test: a fresh engine and its own save folder, and small scene-building helpers.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 public abstract class GameTest : IDisposable
 {
     protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+    // The game's static fields as a fresh run starts with them, put back before each test.
+    static readonly List<(FieldInfo field, object value)> statics = new List<(FieldInfo, object)>();
+
+    static GameTest()
+    {
+        foreach (Type t in typeof(PlayerManager).Assembly.GetTypes())
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) statics.Add((f, f.GetValue(null)));
+    }
+
     protected GameTest()
     {
+        foreach (var s in statics) s.field.SetValue(null, s.value);
         Host.Reset(dataPath);
     }
 
