@@ -5,6 +5,7 @@
  */
 using Cinemachine;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Prefabs
 {
@@ -112,6 +113,129 @@ public static class Prefabs
         manager.fadeScreen = new GameObject("FadeScreen");
         manager.fadeScreen.SetActive(false);
         return manager;
+    }
+
+    // A UI object placed by a RectTransform under parent (none for a canvas), with the given components.
+    public static GameObject Ui(string name, GameObject parent, params System.Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        if (parent != null) go.transform.SetParent(parent.transform);
+        foreach (System.Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    static GameObject UiButton(string name, GameObject parent)
+    {
+        GameObject go = Ui(name, parent, typeof(Image), typeof(Button));
+        go.GetComponent<Image>().sprite = Sprite(name);
+        return go;
+    }
+
+    // The title screen: Entry with its save, the header, "tap to start", the Continue, New Game,
+    // Settings and Exit buttons, the new game warning, the fade screen and the sound button.
+    public static Entry TitleScreen()
+    {
+        MainCamera();
+        GameObject go = new GameObject("Entry");
+        go.AddComponent<SaveManager>();
+        Entry entry = go.AddComponent<Entry>();
+        GameObject canvas = Ui("Canvas", null);
+        entry.header = Ui("Header", canvas, typeof(Image), typeof(Animator));
+        entry.tapToStart = UiButton("TapToStart", canvas);
+        Ui("TapText", entry.tapToStart, typeof(Text), typeof(Animator));
+        string[] names = { "Continue", "NewGame", "Settings", "Exit" };
+        entry.mainButtons = new GameObject[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            entry.mainButtons[i] = UiButton(names[i], canvas);
+            entry.mainButtons[i].AddComponent<Animator>();
+        }
+        entry.newGameWarning = Ui("NewGameWarning", canvas, typeof(Image));
+        UiButton("Yes", entry.newGameWarning);
+        UiButton("No", entry.newGameWarning);
+        entry.fadeScreen = Ui("FadeScreen", canvas, typeof(Image));
+        SoundButton sound = UiButton("SoundButton", canvas).AddComponent<SoundButton>();
+        sound.soundOnSprite = Sprite("SoundOn");
+        sound.soundOffSprite = Sprite("SoundOff");
+        sound.soundOnPressed = Sprite("SoundOnPressed");
+        sound.soundOffPressed = Sprite("SoundOffPressed");
+        return entry;
+    }
+
+    // The control settings screen: the six game buttons to drag (ButtonPositions), the opacity
+    // slider with its text, the saved text and the unsaved-changes warning (ButtonPrefs).
+    public static ButtonPrefs ControlSettings()
+    {
+        MainCamera();
+        GameObject canvas = Ui("Canvas", null);
+        ButtonPrefs prefs = canvas.AddComponent<ButtonPrefs>();
+        ButtonPositions positions = canvas.AddComponent<ButtonPositions>();
+        string[] names = { "LeftDir", "RightDir", "UpDir", "Swap", "Jump", "Hit" };
+        GameObject[] b = new GameObject[names.Length];
+        prefs.buttons = new Image[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            b[i] = UiButton(names[i], canvas);
+            prefs.buttons[i] = b[i].GetComponent<Image>();
+        }
+        positions.leftDir = b[0]; positions.rightDir = b[1]; positions.upDir = b[2];
+        positions.swap = b[3]; positions.jump = b[4]; positions.hit = b[5];
+        prefs.leftDir = (RectTransform)b[0].transform; prefs.rightDir = (RectTransform)b[1].transform;
+        prefs.upDir = (RectTransform)b[2].transform; prefs.swap = (RectTransform)b[3].transform;
+        prefs.jump = (RectTransform)b[4].transform; prefs.hit = (RectTransform)b[5].transform;
+        prefs.slider = Ui("Slider", canvas, typeof(Slider)).GetComponent<Slider>();
+        prefs.sliderText = Ui("SliderText", canvas, typeof(Text)).GetComponent<Text>();
+        prefs.savedText = Ui("SavedText", canvas, typeof(Text));
+        prefs.warning = Ui("Warning", canvas, typeof(Image));
+        prefs.yes = UiButton("Yes", prefs.warning);
+        prefs.no = UiButton("No", prefs.warning);
+        return prefs;
+    }
+
+    // A level's HUD: ControllerManager with the main buttons (left, right, jump, hit, swap), the
+    // climb (up) button and their panel, the lives and stars texts, five heart icons, the hero's
+    // header, and the pause button with its pause screen (Resume, Main Menu) and warning.
+    public static ControllerManager Hud()
+    {
+        GameObject canvas = Ui("HUD", null);
+        canvas.AddComponent<AudioSource>().playOnAwake = false;
+        ControllerManager hud = canvas.AddComponent<ControllerManager>();
+        hud.lifeUpClip = Clip("LifeUp");
+        hud.panel = Ui("Panel", canvas, typeof(Image));
+        hud.mainButtons = new GameObject[5];
+        string[] names = { "LeftButton", "RightButton", "JumpButton", "HitButton", "SwapButton" };
+        for (int i = 0; i < names.Length; i++) hud.mainButtons[i] = UiButton(names[i], canvas);
+        hud.climbButton = UiButton("UpButton", canvas);
+        DirectionButton dir = canvas.AddComponent<DirectionButton>();
+        dir.buttons = new[] { hud.mainButtons[0].GetComponent<Image>(), hud.mainButtons[1].GetComponent<Image>() };
+        dir.dirLeftNormal = Sprite("LeftButton");
+        dir.dirLeftPressed = Sprite("LeftButtonPressed");
+        dir.dirRightNormal = Sprite("RightButton");
+        dir.dirRightPressed = Sprite("RightButtonPressed");
+        hud.mainButtons[2].AddComponent<AudioSource>().playOnAwake = false;
+        JumpButton jump = hud.mainButtons[2].AddComponent<JumpButton>();
+        jump.jumpClip = Clip("Jump");
+        jump.jumpHighClip = Clip("JumpHigh");
+        HitButton hit = hud.mainButtons[3].AddComponent<HitButton>();
+        SwapButton swap = hud.mainButtons[4].AddComponent<SwapButton>();
+        jump.normal = hit.normal = swap.normal = Sprite("Button");
+        jump.pressed = hit.pressed = swap.pressed = Sprite("ButtonPressed");
+        hud.lifeText = Ui("Lives", canvas, typeof(Text)).GetComponent<Text>();
+        hud.starText = Ui("Stars", canvas, typeof(Text)).GetComponent<Text>();
+        for (int i = 1; i <= 5; i++) Ui(i.ToString(), canvas, typeof(Image), typeof(HeartIcon));
+        PlayerHeader header = Ui("PlayerHeader", canvas, typeof(Image)).AddComponent<PlayerHeader>();
+        header.fred = Sprite("FredHeader");
+        header.barney = Sprite("BarneyHeader");
+        header.bird = Sprite("BirdHeader");
+        PausePlay pause = UiButton("PauseButton", canvas).AddComponent<PausePlay>();
+        GameObject pauseScreen = Ui("PauseScreen", canvas, typeof(Image));
+        Set(pause, "pauseScreen", pauseScreen);
+        pause.pauseButtons = new[] { UiButton("Resume", pauseScreen).GetComponent<Button>(), UiButton("MainMenu", pauseScreen).GetComponent<Button>() };
+        pause.warning = Ui("MainMenuWarning", canvas, typeof(Image));
+        UiButton("Yes", pause.warning);
+        UiButton("No", pause.warning);
+        return hud;
     }
 
     // Sets a serialized private field, as the engine's scene loader does.

@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static bool inFrame;
+        static double clock; // game time kept in double, as the engine does, so long runs do not drift
         internal static string sceneName = "";
         internal static string requestedScene;
 
@@ -34,7 +35,7 @@ namespace UnityEngine
             live.Clear(); liveSet.Clear(); pendingAwake.Clear(); pendingDestroy.Clear();
             scenes.Clear(); loadedScenes.Clear(); errors.Clear();
             sceneName = ""; requestedScene = null; inFrame = false;
-            Time.timeScale = 1f; Time.time = 0f; Time.unscaledTime = 0f; Time.frameCount = 0; Time.deltaTime = Time.fixedDeltaTime;
+            Time.timeScale = 1f; Time.time = 0f; clock = 0; Time.unscaledTime = 0f; Time.frameCount = 0; Time.deltaTime = Time.fixedDeltaTime;
             Application.SetPersistentDataPath(persistentDataPath);
             Application.quitRequested = false;
             Input.ResetAll();
@@ -93,7 +94,8 @@ namespace UnityEngine
             inFrame = true;
             Time.frameCount++;
             Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
-            Time.time += Time.deltaTime;
+            clock += Time.deltaTime;
+            Time.time = (float)clock;
             Time.unscaledTime += Time.fixedDeltaTime;
             Input.BeginFrame();
             FlushAwake();
