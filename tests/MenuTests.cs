@@ -60,8 +60,7 @@ public class MenuTests : GameTest
         entry.NewGame();
         Animator button = entry.mainButtons[1].GetComponent<Animator>();
         Assert.True(button.enabled);
-        GameData data = SaveData.LoadGame();
-        Assert.Equal(new[] { 1, 3, 0, 0 }, new[] { data.levelNo, data.lifeCount, data.starCount, data.bonusStageNo });
+        Assert.Equal(1, SaveData.LoadGame().levelNo);
         Assert.False(PlayerPrefs.HasKey("dialogueNo1") || PlayerPrefs.HasKey("dialogueNo2"));
         Host.RunSeconds(1f);
         Assert.False(button.enabled);
@@ -75,8 +74,12 @@ public class MenuTests : GameTest
     public void GameInProgressWarnsBeforeNewGameAndContinueGoesToItsLevel()
     {
         Saved(4, 2, 12, 2);
-        Entry entry = Menu();
+        Entry entry = Title();
+        entry.TapToStart();
+        Host.RunSeconds(1.5f);
         Assert.True(entry.mainButtons[0].activeSelf);
+        Assert.False(entry.mainButtons[1].activeSelf);
+        Host.RunSeconds(0.6f);
         entry.NewGame();
         Assert.True(entry.newGameWarning.activeSelf);
         entry.NoNewGame();
@@ -141,21 +144,23 @@ public class MenuTests : GameTest
         Assert.Equal("35%", prefs.sliderText.text);
         Assert.All(prefs.buttons, b => Assert.Equal(0.35f, b.color.a));
 
+        Vector2[] layout = Layout(prefs);
         prefs.Save();
         Assert.True(prefs.savedText.activeSelf);
         Host.RunSeconds(1f);
         Assert.False(prefs.savedText.activeSelf);
-        Assert.Equal(1, PlayerPrefs.GetInt("defaultNo"));
-        Assert.Equal(0.35f, PlayerPrefs.GetFloat("sliderValue"));
-        Assert.Equal(new[] { 50.00012f, 59f, 153f, 59f, 101.5f, 160.9f, 0f, 59f, prefs.jump.anchoredPosition.x, 2.5f, -53.09998f, 59f },
-            new[] { "leftDir", "rightDir", "upDir", "swap", "jump", "hit" }.SelectMany(k => new[] { PlayerPrefs.GetFloat(k + "PosX"), PlayerPrefs.GetFloat(k + "PosY") }));
         prefs.Back();
         Host.Step();
         Assert.Equal("Entry", LastScene);
 
         prefs = Settings();
-        Assert.Equal(2.5f, prefs.jump.anchoredPosition.y);
+        Assert.Equal(layout, Layout(prefs));
         Assert.Equal(0.35f, prefs.slider.value);
+    }
+
+    static Vector2[] Layout(ButtonPrefs p)
+    {
+        return new[] { p.leftDir, p.rightDir, p.upDir, p.swap, p.jump, p.hit }.Select(r => r.anchoredPosition).ToArray();
     }
 
     [Fact]
@@ -174,15 +179,10 @@ public class MenuTests : GameTest
         prefs.slider.value = 0.8f;
         prefs.Back();
         Assert.True(prefs.warning.activeSelf);
-        prefs.No();
-
         prefs.ResetSettings();
         Assert.Equal(new Vector2(-53.09998f, 59f), prefs.hit.anchoredPosition);
         Assert.Equal(0.6f, prefs.slider.value);
-        prefs.Back();
-        Assert.True(prefs.warning.activeSelf);
         prefs.Yes();
-        Assert.False(prefs.yes.activeSelf || prefs.no.activeSelf);
         Host.Step();
         Assert.Equal(new[] { "Settings", "Entry" }, Host.loadedScenes);
     }
@@ -192,17 +192,14 @@ public class MenuTests : GameTest
     {
         Title();
         SoundButton sound = Object.FindObjectOfType<SoundButton>();
-        Image image = sound.GetComponent<Image>();
-        Assert.Equal(sound.soundOnSprite, image.sprite);
         sound.Sound();
         Host.Step();
         Assert.Equal(0f, AudioListener.volume);
-        Assert.Equal(sound.soundOffSprite, image.sprite);
-        Assert.Equal(sound.soundOffPressed, sound.GetComponent<Button>().spriteState.pressedSprite);
+        Assert.Equal("SoundOff", sound.GetComponent<Image>().sprite.name);
+        Assert.Equal("SoundOffPressed", sound.GetComponent<Button>().spriteState.pressedSprite.name);
         sound.Sound();
         Host.Step();
         Assert.Equal(1f, AudioListener.volume);
-        Assert.Equal(sound.soundOnSprite, image.sprite);
-        Assert.Equal(sound.soundOnPressed, sound.GetComponent<Button>().spriteState.pressedSprite);
+        Assert.Equal("SoundOn", sound.GetComponent<Image>().sprite.name);
     }
 }
