@@ -4,22 +4,12 @@
  * serialized values.
  */
 using UnityEngine;
-using UnityEngine.UI;
 
 public static class Scenes
 {
     public static void Entry()
     {
-        Prefabs.MainCamera();
-        GameObject entryObject = new GameObject("Entry");
-        entryObject.AddComponent<SaveManager>();
-        Entry entry = entryObject.AddComponent<Entry>();
-        entry.header = Animated("Header");
-        entry.tapToStart = new GameObject("TapToStart");
-        Animated("TapText").transform.SetParent(entry.tapToStart.transform);
-        entry.mainButtons = new[] { Animated("Continue"), Animated("NewGame"), Animated("Settings"), Animated("Exit") };
-        entry.newGameWarning = new GameObject("NewGameWarning");
-        entry.fadeScreen = new GameObject("FadeScreen");
+        Prefabs.TitleScreen();
     }
 
     public static void Level1()
@@ -57,20 +47,7 @@ public static class Scenes
         exitScript.sceneToLoad = "Map";
         Prefabs.Set(exitScript, "levelNo", 2);
 
-        ControllerManager hud = new GameObject("HUD").AddComponent<ControllerManager>();
-        hud.gameObject.AddComponent<AudioSource>().playOnAwake = false;
-        hud.lifeUpClip = Prefabs.Clip("LifeUp");
-        hud.mainButtons = new[] { Button("Left"), Button("Right"), Button("Jump"), Button("Hit"), Button("Swap") };
-        hud.climbButton = Button("Up");
-        hud.panel = new GameObject("Panel");
-        hud.lifeText = new GameObject("Lives").AddComponent<Text>();
-        hud.starText = new GameObject("Stars").AddComponent<Text>();
-        for (int i = 1; i <= 5; i++)
-        {
-            GameObject heart = new GameObject(i.ToString());
-            heart.AddComponent<Image>();
-            heart.AddComponent<HeartIcon>();
-        }
+        Prefabs.Hud();
     }
 
     public static void Map()
@@ -90,20 +67,5 @@ public static class Scenes
         GameObject p = new GameObject("Waypoint");
         p.transform.position = new Vector3(x, y);
         return p;
-    }
-
-    static GameObject Animated(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<Animator>();
-        return go;
-    }
-
-    static GameObject Button(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<RectTransform>();
-        go.AddComponent<Image>();
-        return go;
     }
 }
