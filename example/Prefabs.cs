@@ -114,6 +114,42 @@ public static class Prefabs
         return manager;
     }
 
+    // The flash an enemy shows where a club or rock hits it.
+    public static GameObject HitEffect()
+    {
+        GameObject effect = new GameObject("HitEffect");
+        effect.AddComponent<SpriteRenderer>().sprite = Sprite("HitEffect");
+        return Host.Prefab(effect);
+    }
+
+    // An enemy of the given kind, tagged "Enemy", 0.5 wide, with sprite, animator and sound, and the
+    // EnemyController its kind requires (seeing the hero 3 away, speed 1, hit effect, death clip).
+    // A solid one (a kind that falls and lands) holds the box that hurts the hero as child 0; else
+    // its own box is that trigger.
+    public static GameObject Enemy(System.Type kind, float x, float y, bool solid = false)
+    {
+        GameObject enemy = new GameObject(kind.Name);
+        enemy.tag = "Enemy";
+        enemy.transform.position = new Vector3(x, y);
+        BoxCollider2D box = enemy.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(0.5f, 0.5f);
+        box.isTrigger = !solid;
+        if (solid) Trigger("Enemy", x, y, 0.5f, 0.5f).transform.SetParent(enemy.transform);
+        enemy.AddComponent<SpriteRenderer>().sprite = Sprite(kind.Name);
+        enemy.AddComponent<Animator>();
+        enemy.AddComponent<AudioSource>().playOnAwake = false;
+        enemy.AddComponent(kind);
+        EnemyController controller = enemy.GetComponent<EnemyController>();
+        if (controller != null)
+        {
+            controller.playerRadius = 3f;
+            controller.speed = 1f;
+            controller.hitEffect = HitEffect();
+            controller.deathClip = Clip("EnemyDeath");
+        }
+        return enemy;
+    }
+
     // Sets a serialized private field, as the engine's scene loader does.
     public static void Set(object target, string field, object value)
     {
