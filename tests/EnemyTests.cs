@@ -68,4 +68,102 @@ public class EnemyTests : GameTest
         Rock(enemy);
         Assert.True(enemy.isDead);
     }
+
+    // J26
+    [Fact]
+    public void BatSwoopsInItsDirection()
+    {
+        Level();
+        Bat bat = Enemy<Bat>(2f, 1.5f);
+        bat.right = true;
+        Host.RunSeconds(1f);
+        Vector3 low = At(bat);
+        Host.RunSeconds(1f);
+        Assert.InRange(low.x, 2.9f, 3.1f);
+        Assert.InRange(low.y, 1.2f, 1.3f);
+        Assert.True(At(bat).x > 3.9f && At(bat).y > low.y);
+    }
+
+    [Fact]
+    public void Bat2RisesThenDivesAtTheHero()
+    {
+        Level();
+        Bat2 bat = Enemy<Bat2>(3f, 1f);
+        bat.GetComponent<EnemyController>().speed = 2.5f;
+        Assert.True(Host.RunUntil(() => At(bat) == new Vector3(3f, 3.5f), 1.05f));
+        Host.RunSeconds(0.3f);
+        Vector3 dive = (At(bat) - new Vector3(3f, 3.5f)).normalized;
+        Assert.True(Vector2.Dot(dive, (At(Hero.transform) - new Vector3(3f, 3.5f)).normalized) > 0.99f);
+        Host.RunSeconds(2.8f);
+        Assert.True(bat == null);
+    }
+
+    [Fact]
+    public void BeeFliesLeftAndDivesAtANearHero()
+    {
+        Level();
+        Bee bee = Enemy<Bee>(4f, 1.5f);
+        bee.GetComponent<EnemyController>().playerRadius = 5f;
+        Host.RunSeconds(1f);
+        Assert.Equal(1.5f, At(bee).y);
+        Assert.InRange(At(bee).x, 2.9f, 3.1f);
+        Assert.True(Host.RunUntil(() => At(bee).y < 1.5f, 2f));
+        Assert.InRange(At(bee).x, 1.9f, 2.3f);
+    }
+
+    [Fact]
+    public void BlackBirdRisesThenDives()
+    {
+        Level();
+        BlackBird bird = Enemy<BlackBird>(3f, 1f);
+        Assert.True(Host.RunUntil(() => At(bird) == new Vector3(3.5f, 1.5f), 0.75f));
+        Host.RunSeconds(0.5f);
+        Assert.True(At(bird).x < 2.2f && At(bird).y < 1.2f);
+        Host.RunSeconds(4.6f);
+        Assert.True(bird == null);
+    }
+
+    [Fact]
+    public void RedBirdHoversThenSwoopsAtTheHero()
+    {
+        Level();
+        RedBird bird = Enemy<RedBird>(3f, 2f);
+        bird.GetComponent<EnemyController>().playerRadius = 1.5f;
+        Host.RunSeconds(1f);
+        Assert.Equal(3f, At(bird).x);
+        Assert.InRange(At(bird).y, 2f, 2.31f);
+        Hold(KeyCode.RightArrow, 0.8f);
+        float start = At(bird).y;
+        Host.RunSeconds(0.9f);
+        Vector3 low = At(bird);
+        Host.RunSeconds(0.5f);
+        Assert.True(low.x < 0f && low.y < start - 1.5f && At(bird).y > low.y);
+    }
+
+    [Fact]
+    public void GhostAppearsNearTheHeroAndGoesDormantWhenHit()
+    {
+        Level();
+        Ghost ghost = Enemy<Ghost>(3f, 1f);
+        ghost.radius = 2f;
+        ghost.normal = Prefabs.Sprite("Ghost");
+        ghost.dormant = Prefabs.Sprite("GhostDormant");
+        ghost.hitEffect = Prefabs.HitEffect();
+        SpriteRenderer look = ghost.GetComponent<SpriteRenderer>();
+        Host.Step(2);
+        Assert.False(look.enabled);
+        Hold(KeyCode.RightArrow, 0.4f);
+        Assert.True(look.enabled && ghost.GetComponent<BoxCollider2D>().enabled);
+        Host.RunSeconds(1f);
+        Assert.True(At(ghost).x < 2.5f);
+
+        Rock(ghost);
+        Vector3 still = At(ghost);
+        Host.RunSeconds(2.3f);
+        Assert.Equal("GhostDormant", look.sprite.name);
+        Assert.False(ghost.GetComponent<BoxCollider2D>().enabled);
+        Assert.Equal(still, At(ghost));
+        Host.RunSeconds(0.3f);
+        Assert.Equal("Ghost", look.sprite.name);
+    }
 }
