@@ -166,4 +166,112 @@ public class EnemyTests : GameTest
         Host.RunSeconds(0.3f);
         Assert.Equal("Ghost", look.sprite.name);
     }
+
+    // J27
+    [Fact]
+    public void LizardDinoWalksTurnsToTheHeroAndStopsAtEdgesAndWalls()
+    {
+        Level();
+        Prefabs.Ground(-1f, 0.5f, 0.2f, 1f);
+        LizardDino walker = Enemy<LizardDino>(-2f, 0.25f);
+        LizardDino edge = Enemy<LizardDino>(-4.3f, 0.25f);
+        edge.GetComponent<EnemyController>().playerRadius = 5f;
+        Host.RunSeconds(1f);
+        Assert.InRange(At(walker).x, -3.05f, -2.95f);
+        Host.RunSeconds(2f);
+        Assert.InRange(At(walker).x, -1.65f, -1.55f);
+        Assert.InRange(At(edge).x, -4.8f, -4.75f);
+    }
+
+    [Fact]
+    public void FrogJumpsTwoSecondsAfterEachLandingAndAClubHitKnocksItBack()
+    {
+        Level();
+        Prefabs.Ground(10f, -0.5f, 10f, 1f);
+        Frog frog = Enemy<Frog>(0.8f, 0.25f);
+        frog.gameObject.AddComponent<CircleCollider2D>().radius = 0.25f;
+        frog.gameObject.AddComponent<Rigidbody2D>();
+        frog.hitEffect = Prefabs.HitEffect();
+        Host.Step();
+        Club();
+        Host.RunSeconds(0.3f);
+        Assert.True(At(frog).x > 1.2f && At(frog).y > 0.5f);
+        Assert.True(Host.RunUntil(() => frog.GetComponent<BoxCollider2D>().enabled, 4f));
+        for (int side = 1; side >= -1; side -= 2)
+        {
+            float x = At(frog).x;
+            Host.RunSeconds(1.9f);
+            Assert.Equal(x, At(frog).x, 1);
+            Host.RunSeconds(0.3f);
+            Assert.True((At(frog).x - x) * side > 0.5f);
+            Assert.True(Host.RunUntil(() => At(frog).y < 0.26f, 2f));
+        }
+    }
+
+    [Fact]
+    public void FurbyWalksTurnsAtWallsAndHopsAtANearHero()
+    {
+        Level();
+        Prefabs.Ground(-3.5f, 0.5f, 1f, 1f);
+        Furby furby = Enemy<Furby>(-2f, 0.25f, true);
+        furby.GetComponent<EnemyController>().disableKinematicRigidbody = true;
+        Host.RunSeconds(1f);
+        Assert.InRange(At(furby).x, -2.05f, -1.95f);
+        Assert.Equal(-1f, furby.transform.localScale.x);
+        Assert.True(Host.RunUntil(() => At(furby).y > 0.4f, 1f));
+        Assert.InRange(At(furby).x, -1.3f, -0.95f);
+    }
+
+    [Fact]
+    public void JumpingSnakeJumpsAtTheHero()
+    {
+        Level();
+        JumpingSnake snake = Enemy<JumpingSnake>(2f, 0.25f, true);
+        Host.RunSeconds(0.3f);
+        Assert.True(At(snake).y > 0.5f && At(snake).x < 1.8f);
+        Host.RunSeconds(0.6f);
+        Assert.True(At(snake).x < 1.5f);
+        Assert.True(Host.RunUntil(() => At(snake).y > 0.5f, 0.5f));
+    }
+
+    [Fact]
+    public void PogoManBouncesWithItsShellAndRunsWithoutIt()
+    {
+        Level();
+        PogoMan pogo = Enemy<PogoMan>(3f, 0.25f, true);
+        pogo.GetComponent<EnemyController>().hasShell = true;
+        Host.RunSeconds(0.2f);
+        Assert.True(At(pogo).y > 0.4f && At(pogo).x < 3f);
+        Rock(pogo);
+        Host.RunSeconds(1f);
+        Assert.Equal(0, pogo.transform.childCount);
+        float x = At(pogo).x;
+        Host.RunSeconds(0.5f);
+        Assert.Equal(0.25f, At(pogo).y, 2);
+        Assert.True(At(pogo).x < x - 0.3f);
+    }
+
+    [Fact]
+    public void PogoMonkeyBouncesAtTheHero()
+    {
+        Level();
+        PogoMonkey monkey = Enemy<PogoMonkey>(2f, 0.25f, true);
+        Host.RunSeconds(0.3f);
+        Assert.True(At(monkey).y > 0.5f && At(monkey).x < 2f);
+        Assert.True(Host.RunUntil(() => At(monkey).y < 0.26f, 1f));
+        Assert.True(Host.RunUntil(() => At(monkey).y > 0.5f, 0.3f));
+    }
+
+    [Fact]
+    public void SeaHorseBouncesOnEachLanding()
+    {
+        Level();
+        SeaHorse horse = Enemy<SeaHorse>(3f, 1f, true);
+        horse.GetComponent<EnemyController>().disableKinematicRigidbody = true;
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(Host.RunUntil(() => At(horse).y < 0.26f, 1f));
+            Assert.True(Host.RunUntil(() => At(horse).y > 1f, 1f));
+        }
+    }
 }

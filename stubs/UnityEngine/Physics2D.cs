@@ -379,7 +379,10 @@ namespace UnityEngine
                 }
             }
             if (xAxis && move != delta.x) rb.velocity = new Vector2(0f, rb.velocity.y);
-            if (!xAxis && move != delta.y) rb.velocity = new Vector2(rb.velocity.x, 0f);
+            // Stopped by what is below, it also loses x speed to the contact's friction: the default
+            // material's 0.4 times the speed it lost pressing down.
+            if (!xAxis && move != delta.y)
+                rb.velocity = new Vector2(delta.y < 0f ? Mathf.MoveTowards(rb.velocity.x, 0f, 0.4f * -rb.velocity.y) : rb.velocity.x, 0f);
             rb.transform.position += (Vector3)(xAxis ? new Vector2(move, 0f) : new Vector2(0f, move));
         }
 
