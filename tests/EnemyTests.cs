@@ -274,4 +274,143 @@ public class EnemyTests : GameTest
             Assert.True(Host.RunUntil(() => At(horse).y > 1f, 1f));
         }
     }
+
+    // J28
+    [Fact]
+    public void MonkeyThrowsCoconutsAtTheHeroAndAClubSendsThemBack()
+    {
+        Level();
+        Monkey monkey = Enemy<Monkey>(3f, 1.5f);
+        Make("Hand", 2.8f, 1.5f).transform.SetParent(monkey.transform);
+        GameObject nut = Prefabs.Trigger("Weapon", 0f, 0f, 0.2f, 0.2f);
+        nut.AddComponent<AudioSource>();
+        nut.AddComponent<MonkeyCoconut>().hitEffect = Prefabs.HitEffect();
+        monkey.coconut = Host.Prefab(nut);
+        Host.RunSeconds(1.15f);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Weapon"));
+        Host.RunSeconds(0.1f);
+        Transform coconut = GameObject.FindGameObjectWithTag("Weapon").transform;
+        Hero.GetComponent<Animator>().Play("FredHit");
+        Host.RunSeconds(0.5f);
+        float x = coconut.position.x;
+        Host.RunSeconds(0.1f);
+        Assert.True(x > 0.7f && coconut.position.x > x);
+        Hero.GetComponent<Animator>().Play("FredIdle");
+        Host.RunSeconds(2.45f);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Weapon"));
+        Host.RunSeconds(0.2f);
+        Assert.Equal(2, GameObject.FindGameObjectsWithTag("Weapon").Length);
+    }
+
+    [Fact]
+    public void GargoyleShootsAtTheHeroAndIsStunnedWhenHit()
+    {
+        Level();
+        Gargoyle gargoyle = Enemy<Gargoyle>(3f, 1.5f);
+        GameObject shot = Make("Shot", 0f, 0f, typeof(CircleCollider2D), typeof(SpriteRenderer), typeof(GargoyleProjectile));
+        shot.tag = "Weapon";
+        shot.GetComponent<CircleCollider2D>().isTrigger = true;
+        gargoyle.projectile = Host.Prefab(shot);
+        gargoyle.hitEffect = Prefabs.HitEffect();
+        Host.RunSeconds(3.05f);
+        SpriteRenderer look = GameObject.FindGameObjectWithTag("Weapon").GetComponent<SpriteRenderer>();
+        Assert.Equal(At(gargoyle), At(look));
+        Assert.False(look.enabled);
+        Host.RunSeconds(1f);
+        Assert.True(look.enabled);
+        Vector3 from = At(look);
+        Host.RunSeconds(0.2f);
+        Assert.True(Vector2.Dot((At(look) - from).normalized, (At(Hero.transform) - At(gargoyle)).normalized) > 0.99f);
+
+        Rock(gargoyle);
+        Assert.True(look == null);
+        Assert.True(gargoyle.GetComponent<Animator>().GetBool("damaged"));
+        Host.RunSeconds(2.9f);
+        Assert.False(gargoyle.GetComponent<BoxCollider2D>().enabled);
+        Host.RunSeconds(0.2f);
+        Assert.True(gargoyle.GetComponent<BoxCollider2D>().enabled);
+    }
+
+    [Fact]
+    public void SpellFliesAtTheHeroAndIsGoneOnTouch()
+    {
+        Level();
+        GameObject spell = Prefabs.Trigger("Spell", 3f, 0.45f, 0.2f, 0.2f);
+        spell.AddComponent<Spell>();
+        Host.RunSeconds(0.5f);
+        Assert.InRange(spell.transform.position.x, 0.95f, 1.05f);
+        Host.RunSeconds(0.3f);
+        Assert.True(spell == null);
+        Assert.True(Fred.cursed);
+    }
+
+    [Fact]
+    public void PiranhaJumpsWhenTheHeroNears()
+    {
+        Level();
+        Piranha fish = Enemy<Piranha>(2.5f, -1.5f);
+        fish.jumpX = -50f;
+        fish.jumpY = 400f;
+        Host.RunSeconds(0.5f);
+        Assert.True(At(fish).y > 1f && At(fish).x < 2.1f);
+        Host.RunSeconds(1.5f);
+        Assert.True(At(fish).y < -1.5f);
+    }
+
+    [Fact]
+    public void Piranha2FollowsItsTargets()
+    {
+        Level();
+        Piranha2 fish = Enemy<Piranha2>(2f, 1f);
+        Prefabs.Set(fish, "target", new[] { Make("Left", 1f, 1f).transform, Make("Right", 3f, 1f).transform });
+        fish.swapRight = 1;
+        Assert.True(Host.RunUntil(() => At(fish) == new Vector3(1f, 1f), 1.1f));
+        Assert.Equal(-1f, fish.transform.localScale.x);
+        Assert.True(Host.RunUntil(() => At(fish) == new Vector3(3f, 1f), 2.1f));
+        Assert.Equal(1f, fish.transform.localScale.x);
+    }
+
+    [Fact]
+    public void CrocHeadOpensAfterTheHeroLeavesThenCloses()
+    {
+        Level();
+        GameObject croc = Prefabs.Trigger("Untagged", 0f, 0.5f);
+        CrocHead head = croc.AddComponent<CrocHead>();
+        head.close = Prefabs.Sprite("CrocClose");
+        head.open = Prefabs.Sprite("CrocOpen");
+        SpriteRenderer look = croc.AddComponent<SpriteRenderer>();
+        Host.Step();
+        Assert.Equal("CrocClose", look.sprite.name);
+        Hold(KeyCode.RightArrow, 0.4f);
+        Assert.Equal("CrocOpen", look.sprite.name);
+        Host.RunSeconds(0.7f);
+        Assert.Equal("CrocOpen", look.sprite.name);
+        Host.RunSeconds(0.3f);
+        Assert.Equal("CrocClose", look.sprite.name);
+    }
+
+    [Fact]
+    public void SleepingDragonBlowsItsFlameEveryFourSecondsHeardOnlyNear()
+    {
+        Level();
+        GameObject dragon = Make("SleepingDragon", 8f, 1f, typeof(SpriteRenderer), typeof(AudioSource), typeof(SleepingDragon));
+        SleepingDragon sleeper = dragon.GetComponent<SleepingDragon>();
+        sleeper.idle = Prefabs.Sprite("DragonIdle");
+        sleeper.blow = Prefabs.Sprite("DragonBlow");
+        sleeper.clip = Prefabs.Clip("Blow");
+        sleeper.flame = Make("Flame", 7f, 1f);
+        AudioSource sound = dragon.GetComponent<AudioSource>();
+        Host.Step(2);
+        Assert.True(sleeper.flame.activeSelf);
+        Assert.Equal(0f, sound.volume);
+        Host.RunSeconds(2.1f);
+        Assert.False(sleeper.flame.activeSelf);
+        Hold(KeyCode.RightArrow, 0.5f);
+        Assert.Equal(1f, sound.volume);
+        Host.RunSeconds(1.35f);
+        Assert.False(sleeper.flame.activeSelf);
+        Host.RunSeconds(0.1f);
+        Assert.True(sleeper.flame.activeSelf);
+        Assert.Equal(new[] { "Blow", "Blow" }, sound.played);
+    }
 }
