@@ -5,6 +5,7 @@
  */
 using Cinemachine;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Prefabs
 {
@@ -112,6 +113,60 @@ public static class Prefabs
         manager.fadeScreen = new GameObject("FadeScreen");
         manager.fadeScreen.SetActive(false);
         return manager;
+    }
+
+    // The world map: its manager, a sign for each of levels 1 to 9 (named by its number), the map
+    // character with its fade screen and a leg of waypoints for each saved level from 2 to 10 (a leg
+    // starts where the one before ends), and the talk that opens at the end of level 8's leg.
+    public static MapCharacter Map()
+    {
+        new GameObject("MapManager").AddComponent<MapManager>();
+        for (int i = 1; i <= 9; i++)
+        {
+            GameObject sign = new GameObject(i.ToString());
+            sign.AddComponent<SpriteRenderer>().sprite = Sprite("Sign");
+            sign.AddComponent<MapSigns>();
+        }
+        GameObject go = new GameObject("MapCharacter");
+        go.AddComponent<SpriteRenderer>().sprite = Sprite("MapFred");
+        go.AddComponent<Animator>();
+        MapCharacter walker = go.AddComponent<MapCharacter>();
+        walker.addDelay = true;
+        walker.screenFade = new GameObject("ScreenFade");
+        walker.target1to2 = Points(0f, 0f, 0f, 1f, -1f, 1f, -1f, 2f);
+        walker.target2to3 = Points(-2f, 2f, -2f, 3f);
+        walker.target3to4 = Points(-2f, 4f, -3f, 4f);
+        walker.target4to5 = new[] { walker.target3to4[1], Points(-4f, 4f)[0] };
+        walker.target5to6 = Points(-5f, 4f, -5f, 3f);
+        walker.target6to7 = Points(-5f, 2f);
+        walker.target7to8 = Points(-5f, 1f);
+        walker.target8to9 = Points(-7f, 0f, -7f, 1f);
+        walker.target9to10 = Points(-7f, 2f);
+
+        Dialogue4 talk = new GameObject("Dialogue4").AddComponent<Dialogue4>();
+        talk.dialogueBox = new GameObject("DialogueBox");
+        talk.textField = new GameObject("Text").AddComponent<Text>();
+        talk.textField.transform.SetParent(talk.dialogueBox.transform);
+        talk.icon = new GameObject("Icon");
+        talk.icon.AddComponent<Animator>();
+        talk.icon.transform.SetParent(talk.dialogueBox.transform);
+        talk.screenFade = walker.screenFade;
+        talk.source = talk.gameObject.AddComponent<AudioSource>();
+        talk.source.playOnAwake = false;
+        talk.clip = Clip("Type", 0.05f);
+        return walker;
+    }
+
+    // Waypoints at the given x, y pairs.
+    static GameObject[] Points(params float[] xy)
+    {
+        GameObject[] points = new GameObject[xy.Length / 2];
+        for (int i = 0; i < points.Length; i++)
+        {
+            points[i] = new GameObject("Waypoint");
+            points[i].transform.position = new Vector3(xy[2 * i], xy[2 * i + 1]);
+        }
+        return points;
     }
 
     // Sets a serialized private field, as the engine's scene loader does.

@@ -1,6 +1,6 @@
 /*
  * The scenes the example plays, as the game's scene files would hold them: the title screen, a
- * small first level and the map's first leg. Host work only: objects, components and their
+ * small first level and the map. Host work only: objects, components and their
  * serialized values.
  */
 using UnityEngine;
@@ -76,20 +76,7 @@ public static class Scenes
     public static void Map()
     {
         Prefabs.MainCamera();
-        new GameObject("MapManager").AddComponent<MapManager>();
-        GameObject character = new GameObject("MapCharacter");
-        character.AddComponent<Animator>();
-        MapCharacter walker = character.AddComponent<MapCharacter>();
-        walker.addDelay = true;
-        walker.screenFade = new GameObject("ScreenFade");
-        walker.target1to2 = new[] { Point(0f, 0f), Point(0f, 1f), Point(-1f, 1f), Point(-1f, 2f) };
-    }
-
-    static GameObject Point(float x, float y)
-    {
-        GameObject p = new GameObject("Waypoint");
-        p.transform.position = new Vector3(x, y);
-        return p;
+        Prefabs.Map();
     }
 
     static GameObject Animated(string name)

@@ -37,6 +37,7 @@ namespace UnityEngine
             Time.timeScale = 1f; Time.time = 0f; Time.unscaledTime = 0f; Time.frameCount = 0; Time.deltaTime = Time.fixedDeltaTime;
             Application.SetPersistentDataPath(persistentDataPath);
             Application.quitRequested = false;
+            Application.internetReachability = NetworkReachability.NotReachable;
             Input.ResetAll();
             Physics2D.ResetState();
             AudioListener.pause = false;
