@@ -1,4 +1,5 @@
 // J11-J13 through the heroes as PlayerManager spawns them: Controller2D's moves, ledges, bars, stars and death.
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -24,5 +25,187 @@ public class HeroTests : GameTest
         float top = 0f;
         Host.RunUntil(() => (top = Mathf.Max(top, Hero.transform.position.y)) > 2f, 0.5f);
         Assert.Equal(1.05f, top, 2);
+    }
+
+    static void At(float x, float y)
+    {
+        Assert.Equal(x, Hero.transform.position.x, 2);
+        Assert.Equal(y, Hero.transform.position.y, 2);
+    }
+
+    // Presses Space, lets it go after the given time and returns how high the hero rose before landing.
+    static float JumpHeight(float hold)
+    {
+        float start = Hero.transform.position.y, top = start;
+        Input.PressKey(KeyCode.Space);
+        for (int f = 0; f < 240 && (f < 2 || !Hero.GetComponent<Controller2D>().collisions.below); f++)
+        {
+            if (f == (int)(hold * 60f)) Input.ReleaseKey(KeyCode.Space);
+            Host.Step();
+            top = Mathf.Max(top, Hero.transform.position.y);
+        }
+        Input.ReleaseKey(KeyCode.Space);
+        return top - start;
+    }
+
+    [Fact]
+    public void FredRunsOnTheArrowsJumpsByHoldAndDoublesHisTakeOffAfterAJumper()
+    {
+        Level();
+        DirectionButton.dirRight = true;
+        Host.RunSeconds(0.4f);
+        DirectionButton.dirRight = false;
+        Host.Step();
+        Assert.InRange(Hero.transform.position.x, 0.8f, 1f);
+
+        Assert.InRange(JumpHeight(1f), 1.4f, 1.55f);
+        Assert.InRange(JumpHeight(0f), 0.6f, 0.8f);
+
+        Prefabs.Trigger("Jumper", 1f, 0.5f);
+        Host.Step();
+        Assert.InRange(JumpHeight(0f), 5.5f, 6.1f);
+    }
+
+    [Fact]
+    public void FredGrabsALedgeOnlyWhileTheJumpIsHeldAndClimbsOnW()
+    {
+        Level();
+        Prefabs.Ground(1.2f, 0.7f, 1f, 1.4f);
+        Hold(KeyCode.RightArrow, 0.5f);
+        Assert.Equal(0.5f, Hero.transform.position.x, 2);
+
+        JumpHeight(0f);
+        Assert.False(Fred.hanging);
+        Assert.Equal(0.45f, Hero.transform.position.y, 2);
+
+        Input.PressKey(KeyCode.Space);
+        Host.RunSeconds(0.5f);
+        Assert.True(Fred.hanging);
+        At(0.51f, 1.05f);
+        Hero.GetComponent<Animator>().Play("FredHang");
+        Input.PressKey(KeyCode.W);
+        Host.RunSeconds(1f);
+        Assert.False(Fred.climbing);
+        At(0.92f, 1.85f);
+        Assert.True(Hero.GetComponent<Controller2D>().collisions.below);
+    }
+
+    [Fact]
+    public void FredsSwingOnZOrTheHitButtonHasItsHitBoxOnlyInFredHitAndEndsAtFredHit_2()
+    {
+        Level();
+        Host.RunSeconds(0.3f);
+        Animator anim = Hero.GetComponent<Animator>();
+        BoxCollider2D hitBox = Hero.transform.GetChild(0).GetComponent<BoxCollider2D>();
+        foreach (bool button in new[] { false, true })
+        {
+            if (button) HitButton.hitting = true; else Input.PressKey(KeyCode.Z);
+            Host.Step();
+            Input.ReleaseKey(KeyCode.Z);
+            Assert.True(Fred.hitting);
+            Assert.False(hitBox.enabled);
+            anim.Play("FredHit");
+            Host.Step();
+            Assert.True(hitBox.enabled);
+            Hero.GetComponent<SpriteRenderer>().sprite = Prefabs.Sprite("FredHit_2");
+            Host.RunSeconds(0.05f);
+            Assert.True(Fred.hitting);
+            Host.RunSeconds(0.1f);
+            Assert.False(Fred.hitting);
+            anim.Play("FredIdle");
+            Hero.GetComponent<SpriteRenderer>().sprite = Prefabs.Sprite("FredIdle");
+            Host.Step();
+            Assert.False(hitBox.enabled);
+        }
+    }
+
+    [Fact]
+    public void SlopesAndMillsPushFredAndAStoneWheelCarriesHim()
+    {
+        Level();
+        Host.RunSeconds(0.3f);
+        Prefabs.Trigger("SlopeLeft", 0f, 0.5f);
+        Host.RunSeconds(0.1f);
+        Assert.True(Hero.GetComponent<Animator>().GetBool("sliding"));
+        Assert.Equal(-1f, Hero.transform.localScale.x);
+        Host.RunSeconds(0.5f);
+        Assert.InRange(Hero.transform.position.x, -1f, -0.7f);
+        Assert.False(Hero.GetComponent<Animator>().GetBool("sliding"));
+
+        Prefabs.Trigger("MillLeft", -2f, 0.5f, 2f, 1f);
+        Host.RunSeconds(0.5f);
+        Assert.True(Hero.transform.position.x < -1.5f);
+
+        GameObject wheel = Prefabs.Ground(2f, 0.5f, 1f, 1f);
+        StoneWheel stone = wheel.AddComponent<StoneWheel>();
+        stone.passengerMask = LayerMask.GetMask("Player");
+        Prefabs.Trigger("Wheel", 2f, 0.55f, 1f, 1.1f).transform.SetParent(wheel.transform);
+        Hero.transform.position = new Vector3(2f, 1.5f);
+        Host.RunSeconds(0.5f);
+        stone.move = new Vector3(3f, 0f);
+        Host.RunSeconds(0.5f);
+        Assert.True(Fred.onWheel);
+        Assert.InRange(Hero.transform.position.x, 3.4f, 3.5f);
+        Assert.Equal(1.45f, Hero.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void InWaterFredSinksSlowlyPressesSwimUpAndAWaterExitLaunchesHim()
+    {
+        Prefabs.Trigger("Water", 0f, 2f, 4f, 4f);
+        Prefabs.Trigger("WaterExit", 0f, 2.8f, 4f, 0.4f);
+        Level(0f, 2f);
+        Host.RunSeconds(0.5f);
+        Assert.InRange(Hero.transform.position.y, 1.55f, 1.8f);
+        Hold(KeyCode.Space, 0f);
+        Host.RunSeconds(0.2f);
+        Assert.True(Fred.velocity.y > 0f);
+        Assert.True(Host.RunUntil(() => Fred.velocity.y > 8f, 1f));
+        Host.RunSeconds(0.5f);
+        Assert.True(Hero.transform.position.y > 3.5f);
+    }
+
+    [Fact]
+    public void ASpellCursesFredForFourSeconds()
+    {
+        Level();
+        Host.RunSeconds(0.3f);
+        Object.Destroy(Prefabs.Trigger("Spell", 0f, 0.5f), 0.05f);
+        Host.Step();
+        Assert.True(Fred.cursed);
+        Hold(KeyCode.Z, 0.1f);
+        Assert.False(Fred.hitting);
+        Host.RunSeconds(3.75f);
+        Assert.True(Fred.cursed);
+        Host.RunSeconds(0.2f);
+        Assert.False(Fred.cursed);
+    }
+
+    [Fact]
+    public void AnEnemyOrAWeaponCostsFredAHeartWithABounceAndABlinkButTheLastNoBounce()
+    {
+        Level();
+        Host.RunSeconds(0.3f);
+        Object.Destroy(Prefabs.Trigger("Enemy", 0.5f, 0.5f), 0.05f);
+        Host.Step();
+        Assert.Equal(2, PlayerManager.heartCount);
+        Assert.True(Fred.damaged);
+        float top = 0f;
+        Assert.True(Host.RunUntil(() => (top = Mathf.Max(top, Hero.transform.position.y)) > 0f && !Fred.damaged, 3f));
+        Assert.InRange(top - 0.45f, 0.35f, 0.45f);
+        SpriteRenderer sprite = Hero.GetComponent<SpriteRenderer>();
+        float start = Time.time;
+        int hidden = 0;
+        Assert.True(Host.RunUntil(() => (hidden += sprite.enabled ? 0 : 1) >= 0 && Fred.canBeDamaged, 2f));
+        Assert.Equal(1f, Time.time - start, 1);
+        Assert.InRange(hidden, 25, 35);
+        Assert.True(sprite.enabled);
+
+        PlayerManager.heartCount = 1;
+        Prefabs.Trigger("Weapon", 0f, 0.5f);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(0, PlayerManager.heartCount);
+        Assert.False(Fred.damaged);
+        At(0f, 0.45f);
     }
 }
