@@ -208,4 +208,230 @@ public class HeroTests : GameTest
         Assert.False(Fred.damaged);
         At(0f, 0.45f);
     }
+
+    // Level() with Barney swapped in and landed.
+    static void BarneyLevel()
+    {
+        Level();
+        Hold(KeyCode.Q, 0f);
+        Host.RunSeconds(0.3f);
+        Assert.Equal("Barney", Hero.name);
+    }
+
+    [Fact]
+    public void BarneyRunsJumpsSlidesAndSwimsLikeFredAndJumpsHigherOffAJumper()
+    {
+        BarneyLevel();
+        Hold(KeyCode.RightArrow, 0.4f);
+        Assert.InRange(Hero.transform.position.x, 0.9f, 1.05f);
+        Assert.InRange(JumpHeight(1f), 1.4f, 1.55f);
+
+        Prefabs.Trigger("SlopeRight", 1f, 0.5f);
+        Host.RunSeconds(0.1f);
+        Assert.True(Hero.GetComponent<Animator>().GetBool("sliding"));
+        Host.RunSeconds(0.5f);
+        Assert.InRange(Hero.transform.position.x, 1.7f, 2f);
+
+        Prefabs.Trigger("Jumper", 2f, 0.5f);
+        Host.Step();
+        Assert.InRange(JumpHeight(0f), 7.6f, 8.1f);
+
+        Prefabs.Trigger("Water", 2f, 1f, 2f, 2f);
+        Host.Step(2);
+        Assert.InRange(JumpHeight(0f), 0.75f, 0.9f);
+    }
+
+    [Fact]
+    public void BarneyIsHurtByAnEnemyButNotAWeaponAndGrabsNoLedge()
+    {
+        BarneyLevel();
+        Object.Destroy(Prefabs.Trigger("Weapon", 0f, 0.5f), 0.05f);
+        Host.Step();
+        Assert.Equal(3, PlayerManager.heartCount);
+
+        Prefabs.Ground(1.2f, 0.7f, 1f, 1.4f);
+        Hold(KeyCode.RightArrow, 0.5f);
+        Assert.InRange(JumpHeight(1f), 1.4f, 1.55f);
+        Assert.False(Barney.hanging);
+        At(0.5f, 0.45f);
+
+        Object.Destroy(Prefabs.Trigger("Enemy", 0f, 0.5f), 0.05f);
+        Host.Step();
+        Assert.Equal(2, PlayerManager.heartCount);
+        Assert.True(Barney.damaged);
+    }
+
+    [Fact]
+    public void BarneyShootsOneRockAtATimeThatGoesOffScreenOrOnAnEnemy()
+    {
+        BarneyLevel();
+        Hold(KeyCode.Z, 0f);
+        GameObject rock = GameObject.FindGameObjectWithTag("Projectile");
+        Assert.NotNull(rock);
+        Assert.True(Barney.hitting);
+        Hero.GetComponent<SpriteRenderer>().sprite = Prefabs.Sprite("BarneyHit_3");
+        Host.Step(2);
+        Assert.False(Barney.hitting);
+        Hold(KeyCode.Z, 0f);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Projectile"));
+        float x = 0f;
+        Assert.True(Host.RunUntil(() => rock == null || (x = rock.transform.position.x) < 0f, 1.5f));
+        Assert.InRange(x, 8.5f, 9.2f);
+
+        Prefabs.Trigger("Enemy", 3f, 0.5f);
+        Hold(KeyCode.Z, 0f);
+        rock = GameObject.FindGameObjectWithTag("Projectile");
+        Assert.True(Host.RunUntil(() => rock == null || (x = rock.transform.position.x) < 0f, 1f));
+        Assert.InRange(x, 2f, 3f);
+    }
+
+    [Fact]
+    public void BarneyHangsFromABarWalksAlongItAndClimbsOnTop()
+    {
+        BarneyLevel();
+        GameObject bar = Make("Bar", 0f, 1.6f, typeof(BoxCollider2D), typeof(Bar));
+        bar.tag = "Bar";
+        bar.layer = 11;
+        bar.GetComponent<BoxCollider2D>().size = new Vector2(3f, 0.1f);
+        BoxCollider2D end = Prefabs.Ground(1.6f, 1.1f, 0.2f, 1f).GetComponent<BoxCollider2D>();
+        end.transform.SetParent(bar.transform);
+        Host.Step();
+        Assert.False(end.enabled);
+
+        Input.PressKey(KeyCode.Space);
+        Host.RunSeconds(0.5f);
+        Assert.True(Barney.hanging);
+        At(0f, 1.1f);
+        Input.PressKey(KeyCode.RightArrow);
+        Host.RunSeconds(0.2f);
+        Assert.True(Hero.GetComponent<Animator>().GetBool("hangWalking"));
+        Assert.True(end.enabled);
+        Host.RunSeconds(0.5f);
+        Input.ReleaseKey(KeyCode.RightArrow);
+        Host.Step();
+        At(1.3f, 1.1f);
+
+        Input.PressKey(KeyCode.W);
+        Host.Step();
+        Assert.Equal("Platform", bar.tag);
+        Assert.Equal(8, bar.layer);
+        Assert.True(Host.RunUntil(() => !Barney.climbing, 1f));
+        Input.ReleaseKey(KeyCode.Space);
+        Host.RunSeconds(0.6f);
+        Assert.Equal("Bar", bar.tag);
+        Assert.Equal(11, bar.layer);
+        At(1.3f, 2.1f);
+        Assert.True(Hero.GetComponent<Controller2D>().collisions.below);
+    }
+
+    // "Level1" as a scene PlayerManager can reload: a camera, ground 10 wide and the manager, which
+    // build sets as the scene holds it; the save holds a game with the given lives.
+    static PlayerManager Level1(int lives, System.Action<PlayerManager> build)
+    {
+        Directory.CreateDirectory(Application.persistentDataPath);
+        SaveManager save = Make("Save").AddComponent<SaveManager>();
+        save.NewGame();
+        save.lifeCount = lives;
+        SaveData.SaveGame(save);
+        Host.RegisterScene("Level1", () => { Prefabs.MainCamera(); Prefabs.Ground(0f, -0.5f, 10f, 1f); build(Prefabs.PlayerManager(0f, 0.5f)); });
+        Host.LoadScene("Level1");
+        Host.Step();
+        return GameObject.Find("PlayerManager").GetComponent<PlayerManager>();
+    }
+
+    [Fact]
+    public void PlayerManagerFollowsTheHeroAndSwapsKeepingTheFacingUnlessALockHolds()
+    {
+        PlayerManager manager = Level();
+        BoxCollider2D jumper = Prefabs.Trigger("Jumper", 0f, 0.5f, 0.2f, 1f).GetComponent<BoxCollider2D>();
+        Hold(KeyCode.LeftArrow, 0.2f);
+        Host.Step();
+        Assert.Equal(Hero.transform.position.x, manager.transform.position.x, 2);
+        Assert.False(jumper.enabled);
+        Hold(KeyCode.Q, 0f);
+        Assert.True(jumper.enabled);
+        Assert.Equal("Barney", Hero.name);
+        Assert.Equal(-1f, Hero.transform.localScale.x);
+        Assert.Equal(manager.transform.position.y - 0.06f, Hero.transform.position.y, 3);
+
+        Object.Destroy(Prefabs.Trigger("Spell", Hero.transform.position.x, 0.5f), 0.05f);
+        Host.Step();
+        SwapButton.swap = true;
+        Host.Step();
+        Assert.Equal("Barney", Hero.name);
+        Assert.False(SwapButton.swap);
+        Host.RunSeconds(4f);
+        SwapButton.swap = true;
+        Host.Step();
+        Assert.Equal("Fred", Hero.name);
+        Assert.Equal(-1f, Hero.transform.localScale.x);
+    }
+
+    [Fact]
+    public void PlayerManagerGivesThreeHeartsFiveOnBossAndBirdStagesNoHeroOnBirdStagesAndFollowsASurfBoard()
+    {
+        Level1(3, m => { });
+        Assert.Equal(3, PlayerManager.heartCount);
+        Level1(3, m => m.bossStage = true);
+        Assert.Equal(5, PlayerManager.heartCount);
+        Assert.Equal("Fred", Hero.name);
+        Level1(3, m => m.birdStage = true);
+        Assert.Equal(5, PlayerManager.heartCount);
+        Assert.Null(Hero);
+        PlayerManager manager = Level1(3, m => { m.surfBoard = true; Make("SurfBoard", 2f, 1f); });
+        Host.Step();
+        Assert.Equal(new Vector3(2f, 1.416f), manager.transform.position);
+    }
+
+    [Fact]
+    public void TheLastHeartCostsASavedLifeAndPlayerManagerReloadsTheLevelThreeSecondsLater()
+    {
+        Level1(3, m => { });
+        PlayerManager.heartCount = 1;
+        Prefabs.Trigger("Enemy", 0f, 0.5f);
+        Host.Step(2);
+        Assert.True(Controller2D.isDead);
+        Assert.Equal(2, SaveData.LoadGame().lifeCount);
+        Assert.False(Hero.GetComponent<Fred>().enabled);
+        Host.RunSeconds(2.9f);
+        Assert.Single(Host.loadedScenes);
+        Host.RunSeconds(0.2f);
+        Assert.Equal(new[] { "Level1", "Level1" }, Host.loadedScenes);
+        Host.Step();
+        Assert.Equal(2, Controller2D.lifeCount);
+        Assert.Equal(3, PlayerManager.heartCount);
+        Assert.False(Controller2D.isDead);
+    }
+
+    [Fact]
+    public void ADeadlyObjectTakesTheLastLifeOnceAndGameOverLoads()
+    {
+        Level1(1, m => { });
+        Prefabs.Trigger("DeadlyObject", 0f, 0.5f);
+        Host.RunSeconds(1f);
+        Assert.True(Controller2D.isDead);
+        Assert.Equal(0, Controller2D.lifeCount);
+        Assert.Equal(0, SaveData.LoadGame().lifeCount);
+        Host.RunSeconds(2.1f);
+        Assert.Equal("GameOver", Host.activeScene);
+    }
+
+    [Fact]
+    public void FallingIntoABorderSavesALifeLessAndReloadsTheLevelOrLoadsGameOver()
+    {
+        Level1(2, m =>
+        {
+            m.transform.position = new Vector3(7f, 0.5f);
+            Prefabs.Trigger("Border", 7f, -3f, 4f, 1f).AddComponent<Border>().screenFade = m.fadeScreen;
+        });
+        Assert.True(Host.RunUntil(() => Border.isDead, 2f));
+        Assert.Equal(1, SaveData.LoadGame().lifeCount);
+        Assert.False(Controller2D.isDead);
+        Host.RunSeconds(1.95f);
+        Assert.Single(Host.loadedScenes);
+        Host.RunSeconds(0.1f);
+        Assert.Equal(2, Host.loadedScenes.Count);
+        Assert.True(Host.RunUntil(() => Host.activeScene == "GameOver", 4f));
+        Assert.Equal(0, SaveData.LoadGame().lifeCount);
+    }
 }
