@@ -18,20 +18,22 @@ public class StoneWheel2 : StoneWheel
             return velocity;
         }
 
-        // Reaches this frame's fall plus two skins, so a wheel resting on the ground still finds it.
-        float rayLength = -velocity.y + skinWidth * 2;
+        // The wheel is on the Ground layer itself (the hero stands on it), so a ray from inside it
+        // would find the wheel; the rays start a skin below its bottom instead and reach this
+        // frame's fall plus a skin further.
+        float rayLength = -velocity.y + skinWidth;
         Vector2[] corners = { raycastOrigins.bottomLeft, raycastOrigins.bottomRight };
 
         foreach (Vector2 corner in corners)
         {
-            RaycastHit2D hit = Physics2D.Raycast(corner, Vector2.down, rayLength, LayerMask.GetMask("Ground"));
+            RaycastHit2D hit = Physics2D.Raycast(corner + Vector2.down * (skinWidth * 2), Vector2.down, rayLength, LayerMask.GetMask("Ground"));
 
             if (hit)
             {
                 grounded = true;
-                // The origins sit a skin inside the collider, so dropping by distance less skin
-                // puts the collider's bottom on the ground.
-                velocity.y = Mathf.Max(velocity.y, -(hit.distance - skinWidth));
+                // Dropping by distance plus skin puts the collider's bottom on the ground; a ground
+                // that already holds the ray's start is the one the wheel rests on.
+                velocity.y = Mathf.Max(velocity.y, hit.distance > 0 ? -(hit.distance + skinWidth) : 0f);
             }
         }
         return velocity;
