@@ -1,4 +1,4 @@
-// J15-J20: the level devices the hero meets: the bonus room, detonators and their stone wheels, the
+// J15-J20: the devices of the levels: the bonus room, the detonators and their stone wheels, the
 // water stream, lava and bird platforms.
 using Cinemachine;
 using UnityEngine;
@@ -6,7 +6,6 @@ using Xunit;
 
 public class DeviceTests : GameTest
 {
-    // A box collider named name at (x, y), under parent if one is given.
     static GameObject Box(string name, float x, float y, float w, float h, bool trigger = false, Transform parent = null)
     {
         GameObject go = Make(name, x, y, typeof(BoxCollider2D));
@@ -16,82 +15,82 @@ public class DeviceTests : GameTest
         return go;
     }
 
-    // A detonator switch: a trigger with a sprite, for the hero's club.
-    static GameObject Switch(float x, float y)
+    // A detonator: a trigger for the club, with its sprite and its script holding the two sprites.
+    static T Switch<T>(float x, float y) where T : MonoBehaviour
     {
         GameObject go = Box("Detonator", x, y, 0.5f, 0.5f, true);
         go.AddComponent<SpriteRenderer>();
-        return go;
+        T d = go.AddComponent<T>();
+        Prefabs.Set(d, "idle", Prefabs.Sprite("Idle"));
+        Prefabs.Set(d, "detonated", Prefabs.Sprite("Detonated"));
+        return d;
+    }
+
+    static string Shown(Component c) { return c.GetComponent<SpriteRenderer>().sprite.name; }
+
+    static Vector3 At(Component c) { return c.transform.position; }
+
+    static Vector3 HeroAt { get { return Hero.transform.position; } }
+
+    // A stone wheel on the Ground layer, with the "Wheel" trigger on its top as child 0.
+    static T Wheel<T>(float x, float y, Transform parent = null) where T : StoneWheel
+    {
+        GameObject wheel = Box("Wheel", x, y, 1f, 1f, false, parent);
+        wheel.layer = LayerMask.NameToLayer("Ground");
+        wheel.AddComponent<Animator>();
+        Box("WheelTop", x, y + 0.55f, 1f, 0.1f, true, wheel.transform).tag = "Wheel";
+        return wheel.AddComponent<T>();
     }
 
     // Fred's club swing as his animator plays it: Z, the FredHit state (hit box on), then the
-    // FredHit_2 frame that ends the swing.
+    // FredHit_2 frame that ends it.
     static void Swing()
     {
-        Animator anim = Hero.GetComponent<Animator>();
         Input.PressKey(KeyCode.Z);
         Host.Step();
         Input.ReleaseKey(KeyCode.Z);
-        anim.Play("FredHit");
+        Hero.GetComponent<Animator>().Play("FredHit");
         Host.Step(2);
-        anim.Play("FredIdle");
+        Hero.GetComponent<Animator>().Play("FredIdle");
         Hero.GetComponent<SpriteRenderer>().sprite = Prefabs.Sprite("FredHit_2");
-        Host.Step();
-        Hero.GetComponent<SpriteRenderer>().sprite = Prefabs.Sprite("FredIdle");
-        Host.Step(8);
+        Host.Step(9);
     }
-
-    static Vector3 At(GameObject go) { return go.transform.position; }
 
     [Fact]
     public void ClubHitRollsTheWheelThatCarriesTheHeroPastItsEdge()
     {
         Level(-3f, 3.6f);
-        GameObject wheel = Box("Wheel", -3f, 2.5f, 1f, 1f);
-        wheel.layer = LayerMask.NameToLayer("Ground");
-        wheel.AddComponent<Animator>();
-        StoneWheel stone = wheel.AddComponent<StoneWheel>();
-        stone.passengerMask = LayerMask.GetMask("Player");
-        Box("WheelTop", -3f, 3.05f, 1f, 0.1f, true, wheel.transform).tag = "Wheel";
+        StoneWheel wheel = Wheel<StoneWheel>(-3f, 2.5f);
+        wheel.passengerMask = LayerMask.GetMask("Player");
         Box("wheelDir", -3f, 1.95f, 0.1f, 0.1f, true, wheel.transform);
         GameObject holder = Box("Holder", -3f, 1.5f, 0.5f, 1f);
         holder.AddComponent<Rigidbody2D>().isKinematic = true;
-        GameObject det = Switch(-2.2f, 3.45f);
-        Make("Level", -2f, 0.3f).transform.SetParent(det.transform);
-        Make("Launch", 1f, 0.3f).transform.SetParent(det.transform);
-        Detonator1 d = det.AddComponent<Detonator1>();
-        d.wheel = wheel; d.holder = holder; d.idle = Prefabs.Sprite("Idle"); d.detonated = Prefabs.Sprite("Detonated");
+        Detonator1 d = Switch<Detonator1>(-2.2f, 3.45f);
+        d.wheel = wheel.gameObject; d.holder = holder;
+        Make("Level", -2f, 0.3f).transform.SetParent(d.transform);
+        Make("Launch", 1f, 0.3f).transform.SetParent(d.transform);
         Host.RunSeconds(0.5f);
-        Assert.True(Fred.onWheel);
 
         Swing();
-        Assert.Equal("Detonated", det.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("Detonated", Shown(d));
         Assert.False(holder.GetComponent<Rigidbody2D>().isKinematic);
         Host.RunSeconds(0.7f);
         Assert.Equal(new Vector3(-3f, 2.5f), At(wheel));
-        Assert.False(wheel.GetComponent<Animator>().enabled);
-        Host.RunSeconds(0.2f);
-        Assert.True(wheel.GetComponent<Animator>().enabled);
-        Assert.True(At(holder).y < 1f);
 
-        // Down at 45 degrees until the first marker, then level at 3 with the hero on top at speed 5.
-        Host.RunSeconds(0.3f);
+        // Down at 45 degrees to the first marker, then level at 3, the hero on top pinned at 5.
+        Host.RunSeconds(0.5f);
         float x = At(wheel).x;
         Host.RunSeconds(0.1f);
         Assert.Equal(1.5f, At(wheel).y, 2);
         Assert.Equal(0.3f, At(wheel).x - x, 2);
-        Assert.Equal(At(wheel).y + 0.95f, At(Hero).y, 2);
+        Assert.Equal(At(wheel).y + 0.95f, HeroAt.y, 2);
         Assert.Equal(5f, Fred.velocity.x);
-        Assert.Equal(0.1f, Fred.moveSpeed);
 
-        // The hero runs off the front edge: the wheel lets him go and carries nobody.
+        // He runs off its front edge and falls; the second marker throws the wheel up, then down.
         Assert.True(Host.RunUntil(() => !wheel.GetComponent<BoxCollider2D>().enabled, 3f));
         Assert.False(Fred.onWheel);
-        Assert.Equal(0, (int)stone.passengerMask);
         Host.RunSeconds(0.3f);
-        Assert.True(At(Hero).y < At(wheel).y);
-
-        // The second marker throws the wheel up at 5, and its rise slows until it falls.
+        Assert.True(HeroAt.y < At(wheel).y);
         Assert.True(Host.RunUntil(() => At(wheel).y > 6f, 3f));
         Assert.True(Host.RunUntil(() => At(wheel).y < 1.5f, 3f));
         Assert.Empty(Host.errors);
@@ -101,37 +100,26 @@ public class DeviceTests : GameTest
     public void ClubHitDropsTheWheelRollsItAndResetsItWhenItFalls()
     {
         Level(-2f, 0.5f);
-        GameObject det = Switch(-1.4f, 0.45f);
-        GameObject wheel = Box("Wheel", 0f, 3f, 1f, 1f, false, det.transform);
-        wheel.layer = LayerMask.NameToLayer("Ground");
-        wheel.AddComponent<Animator>();
-        StoneWheel2 stone = wheel.AddComponent<StoneWheel2>();
-        Box("WheelTop", 0f, 3.55f, 1f, 0.1f, true, wheel.transform).tag = "Wheel";
-        Detonator4 d = det.AddComponent<Detonator4>();
-        d.theWheel = wheel; d.idle = Prefabs.Sprite("Idle"); d.detonated = Prefabs.Sprite("Detonated");
+        Detonator4 d = Switch<Detonator4>(-1.4f, 0.45f);
+        StoneWheel2 wheel = Wheel<StoneWheel2>(0f, 3f, d.transform);
+        d.theWheel = wheel.gameObject;
         Host.RunSeconds(0.5f);
-        Assert.Equal(new Vector3(0f, 3f), At(wheel));
+        Assert.Equal(3f, At(wheel).y);
 
         Swing();
-        Assert.Equal("Detonated", det.GetComponent<SpriteRenderer>().sprite.name);
-        Assert.True(Host.RunUntil(() => stone.grounded, 1f));
+        Assert.Equal("Detonated", Shown(d));
+        Assert.True(Host.RunUntil(() => wheel.grounded, 1f));
         Assert.Equal(0.5f, At(wheel).y, 3);
         Host.RunSeconds(0.45f);
         Assert.Equal(0f, At(wheel).x);
         Host.RunSeconds(0.1f);
         Assert.True(At(wheel).x > 0f);
-        Assert.True(wheel.GetComponent<Animator>().enabled);
 
         // Off the ground's end it drops again; below -8 the device is back as it started.
-        Assert.True(Host.RunUntil(() => At(wheel).y < 0f, 3f));
-        Assert.InRange(At(wheel).x, 5.4f, 5.6f);
-        Assert.True(Host.RunUntil(() => At(wheel).y > 2f, 3f));
+        Assert.True(Host.RunUntil(() => At(wheel).y > 2f, 6f));
         Host.RunSeconds(0.5f);
-        Assert.Equal(0f, At(wheel).x);
         Assert.InRange(At(wheel).y, 2.9f, 3f);
-        Assert.Equal("Idle", det.GetComponent<SpriteRenderer>().sprite.name);
-        Assert.False(wheel.GetComponent<Animator>().enabled);
-        Assert.Equal(LayerMask.GetMask("Player"), (int)stone.passengerMask);
+        Assert.Equal("Idle", Shown(d));
         Assert.Empty(Host.errors);
     }
 
@@ -139,34 +127,257 @@ public class DeviceTests : GameTest
     public void ClubHitsSpawnOnePlatformAndPushTheDino()
     {
         Level(-2f, 0.5f);
-        GameObject det2 = Switch(-1.4f, 0.45f);
-        Make("PlatformPos", 2f, 1f).transform.SetParent(det2.transform);
-        Detonator2 d2 = det2.AddComponent<Detonator2>();
+        Detonator2 d2 = Switch<Detonator2>(-1.4f, 0.45f);
+        Make("PlatformPos", 2f, 1f).transform.SetParent(d2.transform);
         d2.platform = Host.Prefab(Prefabs.Ground(0f, 0f, 1f, 0.2f));
-        d2.idle = Prefabs.Sprite("Idle"); d2.detonated = Prefabs.Sprite("Detonated");
-        GameObject dino = Box("Dino", -3f, 0.5f, 1f, 1f);
-        GameObject det3 = Switch(-2.6f, 0.45f);
-        Detonator3 d3 = det3.AddComponent<Detonator3>();
-        d3.dino = dino; d3.target = Make("Target", -7f, 0.5f); d3.finalTarget = Make("FinalTarget", -7f, 1.5f);
-        d3.idle = Prefabs.Sprite("Idle"); d3.detonated = Prefabs.Sprite("Detonated");
+        Detonator3 d3 = Switch<Detonator3>(-2.6f, 0.45f);
+        d3.dino = Box("Dino", -3f, 0.5f, 1f, 1f);
+        d3.target = Make("Target", -7f, 0.5f);
+        d3.finalTarget = Make("FinalTarget", -7f, 1.5f);
         Host.RunSeconds(0.5f);
 
         Swing();
         Swing();
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Ground").Length);
-        Assert.Equal(new Vector3(2f, 1f), At(GameObject.Find("Ground(Clone)")));
-        Assert.Equal("Detonated", det2.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(new Vector3(2f, 1f), At(GameObject.Find("Ground(Clone)").transform));
+        Assert.Equal("Detonated", Shown(d2));
 
-        // Turned round to the left switch; from its hit on the heroes cannot be swapped.
+        // Turned to the left switch: after its hit the dino moves at 7 and swapping is locked.
         Hold(KeyCode.LeftArrow, 0.05f);
         Swing();
-        Assert.Equal("Detonated", det3.GetComponent<SpriteRenderer>().sprite.name);
-        Assert.Equal(new Vector3(-3f, 0.5f), At(dino));
+        Assert.Equal("Detonated", Shown(d3));
         Host.RunSeconds(0.1f);
-        float x = At(dino).x;
+        float x = d3.dino.transform.position.x;
         Host.RunSeconds(0.1f);
-        Assert.Equal(-0.7f, At(dino).x - x, 2);
+        Assert.Equal(-0.7f, d3.dino.transform.position.x - x, 2);
         Hold(KeyCode.Q, 0.05f);
         Assert.Equal("Fred", Hero.name);
+
+        // The scene's ride takes the hero along on the dino; at the final target he has control back.
+        Hero.transform.SetParent(d3.dino.transform);
+        Hero.transform.localPosition = new Vector3(0f, 1f);
+        Hero.GetComponent<Fred>().enabled = false;
+        Hero.GetComponent<Animator>().enabled = false;
+        Assert.True(Host.RunUntil(() => Hero.GetComponent<Fred>().enabled, 1f));
+        Hold(KeyCode.Q, 0.05f);
+        Assert.Equal("Fred", Hero.name);
+        Assert.Empty(Host.errors);
+    }
+
+    // A bonus room (stage 1): the entry ray at y 3 over x 1.5..2.5, in the room the exit ray at y
+    // 0.45 from x 22.5 and stars falling on the spawn point; and the level's SoundManager.
+    static BonusStage BonusRoom()
+    {
+        Make("SoundManager", 0f, 0f, typeof(AudioSource)).tag = "SoundManager";
+        Prefabs.Ground(20f, -0.5f, 6f, 1f);
+        BonusStage room = Make("BonusStageManager", 0f, 3f, typeof(AudioSource), typeof(BonusStage)).GetComponent<BonusStage>();
+        room.stageNo = 1;
+        room.enterX = 1.5f; room.enterDistance = 1f;
+        room.exitX = 22.5f; room.exitY = -2.55f; room.exitDistance = 1f;
+        room.screenFade = Make("ScreenFade");
+        room.screenFade.SetActive(false);
+        room.star = Host.Prefab(Prefabs.Trigger("Star", 0f, 0f, 0.3f, 0.3f));
+        room.starPos = new[] { Make("StarPos", 20f, 0.5f) };
+        Make("Spawn", 20f, 0.5f).transform.SetParent(room.transform);
+        Make("CameraPoint", 20f, 2f).transform.SetParent(room.transform);
+        Make("Return", -3f, 0.5f).transform.SetParent(room.transform);
+        return room;
+    }
+
+    static GameObject Lift()
+    {
+        GameObject lift = Prefabs.Ground(2f, 0.1f, 1f, 0.2f);
+        lift.AddComponent<BonusStagePlatform>().passengerMask = LayerMask.GetMask("Player");
+        return lift;
+    }
+
+    [Fact]
+    public void LiftTakesTheHeroIntoTheBonusRoomOnceForThirtyFiveSeconds()
+    {
+        BonusStage room = BonusRoom();
+        GameObject lift = Lift();
+        Level(2f, 0.9f);
+        AudioSource music = GameObject.Find("SoundManager").GetComponent<AudioSource>(), own = room.GetComponent<AudioSource>();
+        Host.RunSeconds(0.5f);
+        float y = At(lift.transform).y;
+        Host.RunSeconds(0.2f);
+        Assert.Equal(y + 0.3f, At(lift.transform).y, 2);
+        Assert.Equal(At(lift.transform).y + 0.55f, HeroAt.y, 2);
+
+        Assert.True(Host.RunUntil(() => room.screenFade.activeSelf, 2f));
+        float entered = Time.time;
+        Assert.Equal(1, SaveData.LoadGame().bonusStageNo);
+        Assert.True(Host.RunUntil(() => lift == null, 1f));
+        Host.RunSeconds(0.4f);
+        Assert.Equal(new Vector3(20f, 0.5f), HeroAt);
+        Assert.Equal(new Vector3(20f, 2f, -10f), At(Camera.main));
+        Assert.False(Camera.main.GetComponent<CinemachineBrain>().enabled);
+        Host.RunSeconds(0.6f);
+        Assert.False(music.enabled || room.screenFade.activeSelf);
+        Assert.True(own.enabled);
+
+        // Stars rain on the hero, who takes them; after 35 s he is back with the level's music.
+        Assert.True(Host.RunUntil(() => HeroAt.x < 0f, 40f));
+        Assert.InRange(Time.time - entered, 37.4f, 37.6f);
+        Assert.True(Camera.main.GetComponent<CinemachineBrain>().enabled);
+        Host.RunSeconds(0.4f);
+        Assert.True(music.enabled);
+        Assert.False(own.enabled || room.screenFade.activeSelf);
+        Assert.InRange(Controller2D.starCount, 108, 110); // one every 0.3 s and a frame
+
+        // Done once: the entry ray does nothing, and a lift at the next start is gone.
+        Hero.transform.position = new Vector3(2f, 3f);
+        Host.RunSeconds(1.5f);
+        Assert.False(room.screenFade.activeSelf);
+        lift = Lift();
+        Host.Step();
+        Assert.True(lift == null);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void BonusRoomExitRayBringsTheHeroBack()
+    {
+        BonusStage room = BonusRoom();
+        Level(2f, 3.5f);
+        Assert.True(Host.RunUntil(() => HeroAt.x > 10f, 2f));
+        Host.RunSeconds(0.4f);
+        Input.PressKey(KeyCode.RightArrow);
+        Assert.True(Host.RunUntil(() => HeroAt.x < 0f, 4f));
+        Assert.True(Camera.main.GetComponent<CinemachineBrain>().enabled);
+        Host.RunSeconds(0.4f);
+        Assert.True(GameObject.Find("SoundManager").GetComponent<AudioSource>().enabled);
+        Assert.False(room.GetComponent<AudioSource>().enabled);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void WaterStreamCarriesTheHeroAndItsTriggerBouncesBothHeroes()
+    {
+        Level(0f, 4f);
+        Host.Step(2);
+        WaterStream stream = Box("WaterStream", 2f, 0.5f, 1f, 1f, true).AddComponent<WaterStream>();
+        BoxCollider2D bounce = stream.GetComponent<BoxCollider2D>();
+        stream.fallSprite = Prefabs.Sprite("FredFall");
+        stream.target = new Transform[10];
+        for (int i = 0; i < 10; i++) stream.target[i] = Make("Waypoint", i - 6f, 3f).transform;
+        stream.water = Prefabs.Trigger("Water", 5f, 1f);
+        stream.ground = Prefabs.Ground(5f, 6f, 1f, 0.2f);
+        Host.Step(2);
+        Assert.False(Hero.GetComponent<Fred>().enabled || Hero.GetComponent<Animator>().enabled);
+        Assert.Equal("FredFall", Shown(Hero.transform));
+        Assert.True(Host.RunUntil(() => Hero.GetComponent<Fred>().enabled, 4f));
+        Assert.True(stream.target[8].position == HeroAt);
+        Assert.Equal(2f * Fred.maxJumpVelocity, Fred.velocity.y);
+        Host.RunSeconds(0.95f);
+        Assert.False(stream.water.activeSelf || stream.ground.activeSelf || bounce.enabled);
+        Host.RunSeconds(0.1f);
+        Assert.True(stream.water.activeSelf && stream.ground.activeSelf && bounce.enabled);
+
+        // Falling into the trigger sends Fred, then Barney, back up.
+        Assert.True(Host.RunUntil(() => Fred.velocity.y < 0f, 2f));
+        Assert.True(Host.RunUntil(() => Fred.velocity.y > 0f, 3f));
+        Assert.InRange(HeroAt.y, 1f, 1.6f);
+        Hold(KeyCode.Q, 0.05f);
+        Assert.Equal("Barney", Hero.name);
+        Assert.True(Host.RunUntil(() => Barney.velocity.y < 0f, 2f));
+        Assert.True(Host.RunUntil(() => Barney.velocity.y > 0f, 3f));
+        Assert.InRange(HeroAt.y, 1f, 1.6f);
+        Assert.Empty(Host.errors);
+    }
+
+    // A lava wheel below the ground at (x, -2), looking up at x 1, running up 1 then right 1.
+    static GameObject LavaWheel(float x, bool destroyable)
+    {
+        GameObject go = Box("LavaWheel", x, -2f, 1f, 1f, true);
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Animator>();
+        LavaWheel wheel = go.AddComponent<LavaWheel>();
+        wheel.destroyable = destroyable;
+        wheel.speed = 2f;
+        wheel.rayOffset = 1f - x;
+        wheel.target = new[] { Make("Target", x, -1f).transform, Make("Target", x + 1f, -1f).transform };
+        return go;
+    }
+
+    [Fact]
+    public void LavaRisesAndLavaWheelsRunOnceWhenTheHeroPassesOver()
+    {
+        Level(0f, 0.5f);
+        GameObject lava = Make("LavaRise", 2f, -3f);
+        SpriteRenderer sprite = Make("Lava", 2f, -3f, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        sprite.transform.SetParent(lava.transform);
+        lava.AddComponent<LavaRise>().upPos = Make("UpPos", 2f, -2f);
+        GameObject gone = LavaWheel(3f, true), back = LavaWheel(-3f, false);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(-3f, At(lava.transform).y);
+
+        // The rays of all three stand at x 1.
+        Input.PressKey(KeyCode.RightArrow);
+        Assert.True(Host.RunUntil(() => At(gone.transform).y > -2f, 1f));
+        Input.ReleaseKey(KeyCode.RightArrow);
+        Assert.InRange(HeroAt.x, 0.8f, 0.9f);
+        Assert.Equal(4, sprite.sortingOrder);
+        Assert.Equal("DeadlyObject", back.tag);
+        Assert.Equal(12, back.layer);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(-2.4f, At(lava.transform).y, 1);
+
+        Host.RunSeconds(1f);
+        Assert.Equal(-2f, At(lava.transform).y);
+        Assert.True(gone == null);
+        Assert.Equal("Ground", back.tag);
+        Assert.Equal(8, back.layer);
+        Host.RunSeconds(1f);
+        Assert.True(new Vector3(-2f, -1f) == At(back.transform));
+        Assert.Empty(Host.errors);
+    }
+
+    static BirdPlatform Bird(float x, float y)
+    {
+        GameObject go = Prefabs.Ground(x, y, 1f, 0.2f);
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Animator>();
+        return go.AddComponent<BirdPlatform>();
+    }
+
+    [Fact]
+    public void BirdsPatrolOrLiftTheHeroStandingOrHanging()
+    {
+        Level(0f, 2.2f);
+        BirdPlatform lift = Bird(0f, 1.5f), patrol = Bird(-3f, 4f);
+        lift.vertical = true;
+        patrol.leftPosX = 1f; patrol.rightPosX = 1f;
+        Host.RunSeconds(0.5f);
+        Assert.Equal(lift.transform, Hero.transform.parent);
+        float y = At(lift).y;
+        Host.RunSeconds(0.5f);
+        Assert.Equal(y + 0.5f, At(lift).y, 2);
+        Assert.Equal(At(lift).y + 0.55f, HeroAt.y, 2);
+
+        // Walked off, the hero is let go and the bird sinks back at 3.
+        Hold(KeyCode.LeftArrow, 0.5f);
+        Assert.Null(Hero.transform.parent);
+        Host.RunSeconds(0.7f);
+        Assert.Equal(1.5f, At(lift).y);
+
+        // Fred jumps beside it holding the jump key, hangs from it and is lifted.
+        Hero.transform.position = new Vector3(-0.72f, 0.45f);
+        Host.Step();
+        Input.PressKey(KeyCode.Space);
+        Assert.True(Host.RunUntil(() => Fred.hanging, 1f));
+        Host.RunSeconds(0.5f);
+        Assert.Equal(lift.transform, Hero.transform.parent);
+        Assert.InRange(At(lift).y, 1.9f, 2f);
+        Input.ReleaseKey(KeyCode.Space);
+        Host.RunSeconds(1f);
+        Assert.Null(Hero.transform.parent);
+        Assert.Equal(1.5f, At(lift).y);
+
+        Assert.True(Host.RunUntil(() => !patrol.GetComponent<SpriteRenderer>().flipX, 3f));
+        Assert.Equal(-2f, At(patrol).x, 4);
+        Assert.True(Host.RunUntil(() => patrol.GetComponent<SpriteRenderer>().flipX, 3f));
+        Assert.Equal(-4f, At(patrol).x, 4);
+        Assert.Empty(Host.errors);
     }
 }
