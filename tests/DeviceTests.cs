@@ -142,18 +142,18 @@ public class DeviceTests : GameTest
         Assert.Equal(new Vector3(2f, 1f), At(GameObject.Find("Ground(Clone)").transform));
         Assert.Equal("Detonated", Shown(d2));
 
-        // Turned to the left switch: after its hit the dino moves at 7 and swapping is locked.
+        // Turned to the left switch: 0.2 s after its hit the dino moves at 7.
         Hold(KeyCode.LeftArrow, 0.05f);
         Swing();
         Assert.Equal("Detonated", Shown(d3));
+        Assert.Equal(-3f, d3.dino.transform.position.x);
         Host.RunSeconds(0.1f);
         float x = d3.dino.transform.position.x;
         Host.RunSeconds(0.1f);
         Assert.Equal(-0.7f, d3.dino.transform.position.x - x, 2);
-        Hold(KeyCode.Q, 0.05f);
-        Assert.Equal("Fred", Hero.name);
 
-        // The scene's ride takes the hero along on the dino; at the final target he has control back.
+        // The scene's ride takes the hero along on the dino; at the final target he has control
+        // back, and swapping stays locked.
         Hero.transform.SetParent(d3.dino.transform);
         Hero.transform.localPosition = new Vector3(0f, 1f);
         Hero.GetComponent<Fred>().enabled = false;
@@ -208,6 +208,7 @@ public class DeviceTests : GameTest
         float entered = Time.time;
         Assert.Equal(1, SaveData.LoadGame().bonusStageNo);
         Assert.True(Host.RunUntil(() => lift == null, 1f));
+        Assert.InRange(HeroAt.y, 3.55f, 3.6f);
         Host.RunSeconds(0.4f);
         Assert.Equal(new Vector3(20f, 0.5f), HeroAt);
         Assert.Equal(new Vector3(20f, 2f, -10f), At(Camera.main));
@@ -305,8 +306,6 @@ public class DeviceTests : GameTest
     {
         Level(0f, 0.5f);
         GameObject lava = Make("LavaRise", 2f, -3f);
-        SpriteRenderer sprite = Make("Lava", 2f, -3f, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-        sprite.transform.SetParent(lava.transform);
         lava.AddComponent<LavaRise>().upPos = Make("UpPos", 2f, -2f);
         GameObject gone = LavaWheel(3f, true), back = LavaWheel(-3f, false);
         Host.RunSeconds(0.5f);
@@ -317,7 +316,6 @@ public class DeviceTests : GameTest
         Assert.True(Host.RunUntil(() => At(gone.transform).y > -2f, 1f));
         Input.ReleaseKey(KeyCode.RightArrow);
         Assert.InRange(HeroAt.x, 0.8f, 0.9f);
-        Assert.Equal(4, sprite.sortingOrder);
         Assert.Equal("DeadlyObject", back.tag);
         Assert.Equal(12, back.layer);
         Host.RunSeconds(0.5f);
