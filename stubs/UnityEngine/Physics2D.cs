@@ -343,39 +343,51 @@ namespace UnityEngine
 
         static void Send(Collider2D a, Collider2D b, string message, bool collision)
         {
-            if (a.gameObject != null && !a.gameObject.destroyed)
-                Host.SendToObject(a.gameObject, message, collision ? (object)new Collision2D { collider = b, otherCollider = a } : b);
-            if (b.gameObject != null && !b.gameObject.destroyed)
-                Host.SendToObject(b.gameObject, message, collision ? (object)new Collision2D { collider = a, otherCollider = b } : a);
+            SendTo(a, b, message, collision);
+            SendTo(b, a, message, collision);
         }
 
-        // Moves a dynamic body along one axis, stopping it at the first solid collider in the way.
+        // To the collider's object and, for a child collider of a body (a compound collider), to the
+        // body's object too.
+        static void SendTo(Collider2D own, Collider2D other, string message, bool collision)
+        {
+            if (own.gameObject == null || own.gameObject.destroyed) return;
+            object arg = collision ? (object)new Collision2D { collider = other, otherCollider = own } : other;
+            Rigidbody2D rb = own.attachedRigidbody;
+            Host.SendToObject(own.gameObject, message, arg);
+            if (rb != null && rb.gameObject != own.gameObject && !rb.gameObject.destroyed) Host.SendToObject(rb.gameObject, message, arg);
+        }
+
+        // Moves a dynamic body along one axis, stopping it at the first solid collider in the way. The
+        // body's solid colliders are its own and those of children without a body of their own.
         static void MoveBody(Rigidbody2D rb, Vector2 delta, Dictionary<(Collider2D, Collider2D), bool> touching)
         {
-            Collider2D own = null;
-            foreach (Collider2D c in rb.GetComponents<Collider2D>()) if (c.enabled && !c.isTrigger) { own = c; break; }
-            if (own == null) { rb.transform.position += (Vector3)delta; return; }
+            List<Collider2D> mine = Host.Colliders().FindAll(c => !c.isTrigger && c.attachedRigidbody == rb);
+            if (mine.Count == 0) { rb.transform.position += (Vector3)delta; return; }
             bool xAxis = delta.x != 0f;
             float move = xAxis ? delta.x : delta.y;
-            Bounds ob = own.bounds;
-            foreach (Collider2D other in Host.Colliders())
+            foreach (Collider2D own in mine)
             {
-                if (other.isTrigger || other == own || Related(own, other)) continue;
-                Bounds b = other.bounds;
-                float lo = xAxis ? ob.min.y : ob.min.x, hi = xAxis ? ob.max.y : ob.max.x;
-                float olo = xAxis ? b.min.y : b.min.x, ohi = xAxis ? b.max.y : b.max.x;
-                if (!(lo < ohi - 1e-4f && olo < hi - 1e-4f)) continue;
-                float myMin = xAxis ? ob.min.x : ob.min.y, myMax = xAxis ? ob.max.x : ob.max.y;
-                float otMin = xAxis ? b.min.x : b.min.y, otMax = xAxis ? b.max.x : b.max.y;
-                if (move > 0f && myMax <= otMin + 1e-4f && myMax + move >= otMin - 1e-4f)
+                Bounds ob = own.bounds;
+                foreach (Collider2D other in Host.Colliders())
                 {
-                    move = Mathf.Max(0f, otMin - myMax);
-                    touching[Key(own, other)] = true;
-                }
-                else if (move < 0f && myMin >= otMax - 1e-4f && myMin + move <= otMax + 1e-4f)
-                {
-                    move = Mathf.Min(0f, otMax - myMin);
-                    touching[Key(own, other)] = true;
+                    if (other.isTrigger || mine.Contains(other) || Related(own, other)) continue;
+                    Bounds b = other.bounds;
+                    float lo = xAxis ? ob.min.y : ob.min.x, hi = xAxis ? ob.max.y : ob.max.x;
+                    float olo = xAxis ? b.min.y : b.min.x, ohi = xAxis ? b.max.y : b.max.x;
+                    if (!(lo < ohi - 1e-4f && olo < hi - 1e-4f)) continue;
+                    float myMin = xAxis ? ob.min.x : ob.min.y, myMax = xAxis ? ob.max.x : ob.max.y;
+                    float otMin = xAxis ? b.min.x : b.min.y, otMax = xAxis ? b.max.x : b.max.y;
+                    if (move > 0f && myMax <= otMin + 1e-4f && myMax + move >= otMin - 1e-4f)
+                    {
+                        move = Mathf.Max(0f, otMin - myMax);
+                        touching[Key(own, other)] = true;
+                    }
+                    else if (move < 0f && myMin >= otMax - 1e-4f && myMin + move <= otMax + 1e-4f)
+                    {
+                        move = Mathf.Min(0f, otMax - myMin);
+                        touching[Key(own, other)] = true;
+                    }
                 }
             }
             if (xAxis && move != delta.x) rb.velocity = new Vector2(0f, rb.velocity.y);

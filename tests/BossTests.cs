@@ -1,0 +1,113 @@
+// J29-J35: the bosses and the cutscenes around them, with Fred spawned by PlayerManager.
+using System;
+using System.Reflection;
+using Cinemachine;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class BossTests : GameTest
+{
+    // A boss stage: the level, a camera that can shake, walls at x -4.5 and 4.5, the stage's theme.
+    static void Arena(float heroX)
+    {
+        Level(heroX);
+        Camera.main.gameObject.AddComponent<Animator>();
+        Prefabs.Ground(-4.5f, 2f, 1f, 4f);
+        Prefabs.Ground(4.5f, 2f, 1f, 4f);
+        Make("SoundManager");
+    }
+
+    // A boss as its scene holds it: sprite, animator, a kinematic body, a 1x1 trigger box, the named
+    // children, and every reference it leaves empty filled with an object, source, clip or sprite,
+    static T Boss<T>(float x, float y, params string[] children) where T : MonoBehaviour
+    {
+        GameObject go = Make(typeof(T).Name, x, y, typeof(SpriteRenderer), typeof(Animator), typeof(Rigidbody2D), typeof(BoxCollider2D));
+        go.GetComponent<SpriteRenderer>().sprite = Prefabs.Sprite(typeof(T).Name);
+        go.GetComponent<Rigidbody2D>().isKinematic = true;
+        go.GetComponent<BoxCollider2D>().isTrigger = true;
+        foreach (string c in children) Make(c, x, y).transform.SetParent(go.transform);
+        return Fill(go.AddComponent<T>());
+    }
+
+    static T Fill<T>(T script)
+    {
+        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            Type t = f.FieldType;
+            if (f.GetValue(script) != null || !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+            if (t == typeof(GameObject)) f.SetValue(script, Make(f.Name, 0f, 0f, typeof(SpriteRenderer)));
+            else if (t == typeof(AudioClip)) f.SetValue(script, Prefabs.Clip(f.Name));
+            else if (t == typeof(Sprite)) f.SetValue(script, Prefabs.Sprite(f.Name));
+            else if (t == typeof(Text)) f.SetValue(script, Make(f.Name).AddComponent<Text>());
+            else if (t == typeof(Rigidbody2D)) f.SetValue(script, Host.Prefab(Make(f.Name, 0f, 0f, typeof(Rigidbody2D))).GetComponent<Rigidbody2D>());
+            else if (t.IsArray) f.SetValue(script, Array.CreateInstance(t.GetElementType(), 0));
+            else if (t == typeof(AudioSource))
+            {
+                AudioSource source = Make(f.Name).AddComponent<AudioSource>();
+                source.clip = Prefabs.Clip(f.Name);
+                f.SetValue(script, source);
+            }
+        }
+        return script;
+    }
+
+    // Fred, put beside the boss facing it, swings: the FredHit state holds his hit box on.
+    static void Club(Component boss)
+    {
+        Hero.transform.position = boss.transform.position - new Vector3(0.9f * Hero.transform.localScale.x, 0f);
+        Animator anim = Hero.GetComponent<Animator>();
+        anim.Play("FredHit");
+        Host.Step(3);
+        anim.Play("FredIdle");
+        Host.Step(2);
+    }
+
+    // One of Barney's rocks reaching the boss.
+    static void Shoot(Component boss)
+    {
+        UnityEngine.Object.Instantiate(Prefabs.BarneyRock(), boss.transform.position, Quaternion.identity);
+        Host.Step(2);
+    }
+
+    [Fact]
+    public void Boss1WaitsForTheLockThenRagesAtHitsAndDropsItsGem()
+    {
+        Arena(-3f);
+        Prefabs.Trigger("Untagged", 0f, 1f, 1f, 2f).AddComponent<LockCamera>();
+        Boss1 boss = Boss<Boss1>(3f, 0.5f);
+        Host.Step(30);
+        Assert.False(boss.canMove || boss.source.enabled || boss.bossWall.activeSelf);
+
+        Hold(KeyCode.RightArrow, 1.2f);
+        Assert.False(Camera.main.GetComponent<CinemachineBrain>().enabled);
+        Assert.Equal(new Vector3(0f, 1f, -10f), Camera.main.transform.position);
+        Assert.True(boss.canMove && boss.source.isPlaying && boss.bossWall.activeSelf);
+        Assert.Null(GameObject.Find("SoundManager"));
+        Assert.True(Host.RunUntil(() => boss.transform.localScale.x == -1f, 5f));
+        Assert.InRange(boss.transform.position.x, -3.6f, -3.4f);
+
+        for (int i = 0; i < 7; i++)
+        {
+            Assert.True(Host.RunUntil(() => boss.canMove && Mathf.Abs(boss.transform.position.x) < 2f, 10f));
+            float x = boss.transform.position.x;
+            Club(boss);
+            Assert.True(boss.GetComponent<Animator>().GetBool("damaged"));
+            Club(boss);                                         // while it rages it takes no hit
+            Host.RunSeconds(0.2f);
+            Assert.True(boss.transform.position.x > x + 1.5f);
+            Assert.True(Host.RunUntil(() => boss.canMove, 5f));
+            Assert.InRange(boss.transform.position.x, -3.6f, -3.4f);
+        }
+        Assert.Equal(1f, boss.transform.localScale.y);
+        Host.RunUntil(() => boss.canMove && Mathf.Abs(boss.transform.position.x) < 2f, 10f);
+        Shoot(boss);
+        Assert.Equal(-1f, boss.transform.localScale.y);
+        Host.RunSeconds(0.9f);
+        Assert.False(boss.gem.activeSelf);
+        Host.RunSeconds(0.2f);
+        Assert.True(boss.gem.activeSelf);
+        Assert.True(boss.transform.position.y < 0f);
+        Assert.Empty(Host.errors);
+    }
+}
