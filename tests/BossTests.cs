@@ -5,6 +5,7 @@ using Cinemachine;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Random = UnityEngine.Random;
 
 public class BossTests : GameTest
 {
@@ -109,5 +110,85 @@ public class BossTests : GameTest
         Assert.True(boss.gem.activeSelf);
         Assert.True(boss.transform.position.y < 0f);
         Assert.Empty(Host.errors);
+    }
+
+    // Boss3 at x 3 in a 1x2 box, its swing box reaching to x 1.9, rocks falling from seven spots at y 4.
+    static Boss3 Boss3Arena(int seed)
+    {
+        Random.InitState(seed);
+        Arena(-3f);
+        Boss3 boss = Boss<Boss3>(3f, 1f, "Swing");
+        boss.GetComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
+        boss.transform.GetChild(0).position = new Vector3(2.2f, 1f);
+        boss.transform.GetChild(0).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 2f);
+        boss.cam = Camera.main.gameObject;
+        boss.pickNumber = new[] { 0, 1 };
+        boss.rockPos = new GameObject[7];
+        for (int i = 0; i < 7; i++) boss.rockPos[i] = Make("RockPos", i < 3 ? i - 3f : i * 0.5f - 1.5f, 4f);
+        GameObject rock = Make("Rock", 0f, 0f, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D));
+        rock.tag = "Rock";
+        rock.layer = LayerMask.NameToLayer("Rock");
+        rock.GetComponent<CircleCollider2D>().radius = 0.2f;
+        CircleCollider2D hurt = Make("Enemy", 0f, 0f, typeof(CircleCollider2D)).GetComponent<CircleCollider2D>();
+        hurt.tag = "Enemy";
+        hurt.isTrigger = true;
+        hurt.radius = 0.2f;
+        hurt.transform.SetParent(rock.transform);
+        boss.rock1 = boss.rock2 = Host.Prefab(rock);
+        Fill(rock.AddComponent<Boss3Rock>());
+        return boss;
+    }
+
+    // Fred waits under the first falling rock with his club out and sends it back to the right.
+    static Rigidbody2D ClubRock()
+    {
+        Host.RunUntil(() => GameObject.FindGameObjectWithTag("Rock") != null, 5f);
+        Rigidbody2D rock = GameObject.FindGameObjectWithTag("Rock").GetComponent<Rigidbody2D>();
+        Hero.transform.position = rock.transform.position + new Vector3(-0.5f, -3.55f);
+        Hero.GetComponent<Animator>().Play("FredHit");
+        Assert.True(Host.RunUntil(() => rock.velocity.x > 0f, 1.5f));
+        Hero.GetComponent<Animator>().Play("FredIdle");
+        return rock;
+    }
+
+    [Fact]
+    public void Boss3PoundsDropsRocksAndTakesThemBack()
+    {
+        Boss3 boss = Boss3Arena(1);
+        Host.RunSeconds(1.55f);
+        GameObject[] rocks = GameObject.FindGameObjectsWithTag("Rock");
+        Assert.Equal(new[] { -2f, 0f }, new[] { rocks[0].transform.position.x, rocks[1].transform.position.x });
+        Assert.True(boss.GetComponent<Animator>().GetBool("hitting") && Camera.main.GetComponent<Animator>().enabled);
+
+        ClubRock();
+        Assert.True(Host.RunUntil(() => boss.GetComponent<Animator>().GetBool("damaged"), 1f));
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Equal(1f, boss.transform.localScale.y);
+            Host.RunSeconds(3.1f);
+            Club(boss);
+        }
+        Assert.Equal(-1f, boss.transform.localScale.y);
+        Assert.Equal("deathSprite", boss.GetComponent<SpriteRenderer>().sprite.name);
+        Host.RunSeconds(0.9f);
+        Assert.False(boss.jewel.activeSelf);
+        Host.RunSeconds(0.2f);
+        Assert.True(boss.jewel.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void Boss3SwatsARockBackOnItsOddTurnAndCountersShots()
+    {
+        Boss3 boss = Boss3Arena(3);
+        Rigidbody2D rock = ClubRock();
+        Assert.True(Host.RunUntil(() => rock.velocity.x < 0f, 1f));
+        Assert.False(boss.GetComponent<Animator>().GetBool("damaged"));
+
+        GameObject shot = UnityEngine.Object.Instantiate(Prefabs.BarneyRock(), new Vector3(1.5f, 1f), Quaternion.identity);
+        shot.GetComponent<Rigidbody2D>().velocity = new Vector2(6f, 0f);
+        Host.RunSeconds(0.2f);
+        Assert.True(shot == null && GameObject.Find("hitEffect(Clone)") != null);
+        Assert.False(boss.GetComponent<Animator>().GetBool("damaged"));
     }
 }
