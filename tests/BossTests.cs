@@ -191,4 +191,45 @@ public class BossTests : GameTest
         Assert.True(shot == null && GameObject.Find("hitEffect(Clone)") != null);
         Assert.False(boss.GetComponent<Animator>().GetBool("damaged"));
     }
+
+    [Fact]
+    public void Boss5ThrowsLeapsHangsDropsAndDiesWithItsJewel()
+    {
+        Random.InitState(1);
+        Arena(-3f);
+        Prefabs.Trigger("Untagged", -3f, 1f, 1f, 2f).AddComponent<LockCamera>();
+        Boss5 boss = Boss<Boss5>(2f, 0.5f);
+        boss.groundPos = Make("GroundPos", 2f, 0.5f);
+        boss.move = new bool[4];
+        boss.pos = new[] { Make("Pos", 2f, 3f), Make("Pos", 1f, 2.5f), Make("Pos", -1f, 2.5f), Make("Pos", -2.5f, 2.5f) };
+        boss.ammo = Host.Prefab(Make("Coconut", 0f, 0f, typeof(AudioSource)));
+        boss.ammo.tag = "Weapon";
+        Fill(boss.ammo.AddComponent<MonkeyCoconut>());
+        Host.Step(2);
+        Assert.True(boss.themeSource.isPlaying && boss.wall.activeSelf);
+        GameObject coconut = GameObject.FindGameObjectWithTag("Weapon");
+        Host.RunSeconds(1.45f);
+        Assert.True(coconut.transform.position.x < 0f && GameObject.FindGameObjectsWithTag("Weapon").Length == 1);
+        Host.RunSeconds(0.1f);
+        Assert.Equal(2, GameObject.FindGameObjectsWithTag("Weapon").Length);
+
+        Assert.True(Host.RunUntil(() => boss.transform.position.y == 3f, 4f));
+        Assert.True(Host.RunUntil(() => boss.transform.position.x < 1f, 1f));
+        Assert.True(Host.RunUntil(() => boss.transform.position.y == 0.5f, 3f));
+
+        Shoot(boss);
+        for (int i = 0; i < 7; i++)
+        {
+            Assert.False(boss.isDead);
+            Host.RunUntil(() => boss.GetComponent<BoxCollider2D>().enabled, 3f);
+            Club(boss);
+        }
+        Assert.True(boss.isDead && boss.GetComponent<Rigidbody2D>().velocity.y > 0f);
+        Assert.Equal("spr", boss.GetComponent<SpriteRenderer>().sprite.name);
+        Host.RunSeconds(0.9f);
+        Assert.False(boss.themeSource.enabled || GameObject.Find("jewel") != null);
+        Host.RunSeconds(0.2f);
+        Assert.NotNull(GameObject.Find("jewel"));
+        Assert.Empty(Host.errors);
+    }
 }
