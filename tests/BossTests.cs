@@ -67,8 +67,9 @@ public class BossTests : GameTest
     // One of Barney's rocks reaching the boss.
     static void Shoot(Component boss)
     {
-        UnityEngine.Object.Instantiate(Prefabs.BarneyRock(), boss.transform.position, Quaternion.identity);
+        GameObject rock = UnityEngine.Object.Instantiate(Prefabs.BarneyRock(), boss.transform.position, Quaternion.identity);
         Host.Step(2);
+        UnityEngine.Object.Destroy(rock);
     }
 
     [Fact]
@@ -230,6 +231,64 @@ public class BossTests : GameTest
         Assert.False(boss.themeSource.enabled || GameObject.Find("jewel") != null);
         Host.RunSeconds(0.2f);
         Assert.NotNull(GameObject.Find("jewel"));
+        Assert.Empty(Host.errors);
+    }
+
+    static GameObject Web(bool horizontal)
+    {
+        GameObject web = Make(horizontal ? "WebH" : "WebV", 0f, 0f, typeof(Rigidbody2D));
+        web.tag = "Weapon";
+        web.GetComponent<Rigidbody2D>().gravityScale = horizontal ? 0f : 1f;
+        web.AddComponent<SpiderWeb>().horizontal = horizontal;
+        return Host.Prefab(web);
+    }
+
+    static Rigidbody2D[] Webs(string name)
+    {
+        return Array.ConvertAll(Array.FindAll(GameObject.FindGameObjectsWithTag("Weapon"), w => w.name.StartsWith(name)), w => w.GetComponent<Rigidbody2D>());
+    }
+
+    [Fact]
+    public void Boss6DropsSpitsAtTheHeroSpraysOnTheSixthDropAndDies()
+    {
+        Random.InitState(1);
+        Arena(-3f);
+        Prefabs.Trigger("Untagged", -3f, 1f, 1f, 2f).AddComponent<LockCamera>();
+        Boss6 boss = Boss<Boss6>(2.5f, 0.5f, "Face");
+        boss.transform.GetChild(0).gameObject.AddComponent<SpriteRenderer>();
+        boss.upPos = new GameObject[5];
+        for (int i = 0; i < 5; i++) boss.upPos[i] = Make("UpPos", i - 2f, 4f);
+        boss.downPos = Make("DownPos", 0f, 0.5f);
+        boss.midPos = Make("MidPos", 0f, 2f);
+        boss.webHorizontal = Web(true);
+        boss.webVertical = Web(false);
+        Host.Step(2);
+        Assert.True(boss.themeSource.isPlaying && boss.leftCol.activeSelf && boss.GetComponent<BoxCollider2D>().enabled);
+
+        Assert.True(Host.RunUntil(() => boss.transform.position.y == 0.5f, 8f));
+        Assert.Contains(boss.transform.position.x, new[] { -2f, -1f, 0f, 1f, 2f });
+        Assert.Equal(1f, boss.transform.localScale.x);
+        Host.RunSeconds(1.5f);
+        Rigidbody2D[] webs = Webs("WebH");
+        Assert.True(webs.Length == 2 && webs[1].velocity.x == -5f);
+        Assert.True(Host.RunUntil(() => boss.transform.position == boss.midPos.transform.position, 40f));
+        Host.RunSeconds(2f);
+        webs = Webs("WebV");
+        Assert.Equal(7, webs.Length);
+        Assert.True(webs[0].velocity.x < 0f && webs[3].velocity.x == 0f && webs[6].velocity.x > 0f);
+
+        Club(boss);
+        Host.RunUntil(() => boss.GetComponent<BoxCollider2D>().enabled, 2f);
+        for (int i = 0; i < 28; i++)
+        {
+            Assert.Equal(1f, boss.transform.localScale.y);
+            Shoot(boss);
+        }
+        Assert.Equal(-1f, boss.transform.localScale.y);
+        Host.RunSeconds(0.9f);
+        Assert.False(boss.jewel.activeSelf);
+        Host.RunSeconds(0.2f);
+        Assert.True(boss.jewel.activeSelf);
         Assert.Empty(Host.errors);
     }
 }
