@@ -291,4 +291,46 @@ public class BossTests : GameTest
         Assert.True(boss.jewel.activeSelf);
         Assert.Empty(Host.errors);
     }
+
+    [Fact]
+    public void Boss7WakesNearTheHeroTeleportsCastsBouncesWhenHitAndDies()
+    {
+        Random.InitState(1);
+        Arena(-3f);
+        Boss7 boss = Boss<Boss7>(0f, 0f, "Hand", "Feet");
+        Rigidbody2D rb = boss.GetComponent<Rigidbody2D>();
+        rb.isKinematic = false;
+        boss.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 1f);
+        boss.pos = new GameObject[8];
+        for (int i = 0; i < 8; i++) boss.pos[i] = Make("Pos", 3.3f - 0.9f * i, 0.5f);
+        Host.Step(30);
+        Assert.False(boss.themeSource.enabled || boss.GetComponent<SpriteRenderer>().enabled);
+
+        Hold(KeyCode.RightArrow, 0.5f);
+        Host.RunSeconds(0.5f);
+        Assert.True(boss.themeSource.isPlaying);
+        Assert.True(Host.RunUntil(() => GameObject.Find("batLeft(Clone)") != null, 3f));
+        Assert.NotNull(GameObject.Find("batRight(Clone)"));
+        Assert.Contains(boss.transform.position.x, Array.ConvertAll(boss.pos, p => p.transform.position.x));
+        Assert.True(Host.RunUntil(() => GameObject.Find("spell(Clone)") != null, 7f));
+
+        int jumps = 0;
+        float vy = 0f;
+        Club(boss);
+        Assert.Equal("damage", boss.GetComponent<SpriteRenderer>().sprite.name);
+        Host.RunUntil(() => { if (rb.velocity.y > 0f && vy <= 0f) jumps++; vy = rb.velocity.y; return false; }, 3f);
+        Assert.Equal(4, jumps);
+        for (int i = 0; i < 9; i++)
+        {
+            Assert.Equal(1f, boss.transform.localScale.y);
+            Assert.True(Host.RunUntil(() => boss.GetComponent<BoxCollider2D>().enabled, 10f));
+            Club(boss);
+        }
+        Assert.Equal(-1f, boss.transform.localScale.y);
+        Host.RunSeconds(0.9f);
+        Assert.False(boss.jewel.activeSelf);
+        Host.RunSeconds(0.2f);
+        Assert.True(boss.jewel.activeSelf && boss.transform.position.y < 0f);
+        Assert.Empty(Host.errors);
+    }
 }
