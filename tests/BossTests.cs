@@ -333,4 +333,52 @@ public class BossTests : GameTest
         Assert.True(boss.jewel.activeSelf && boss.transform.position.y < 0f);
         Assert.Empty(Host.errors);
     }
+
+    [Fact]
+    public void Boss9JumpsShootsRisesDropsDiesAndDialogue5TurnsItIntoTheDragon()
+    {
+        Random.InitState(1);
+        Arena(-3f);
+        Boss9 boss = Boss<Boss9>(2f, 2f, "Mouth", "Feet");
+        Rigidbody2D rb = boss.GetComponent<Rigidbody2D>();
+        rb.isKinematic = false;
+        boss.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1f);
+        boss.upPos = new GameObject[4];
+        for (int i = 0; i < 4; i++) boss.upPos[i] = Make("UpPos", 1.5f * i - 2f, 4f);
+        boss.lavaPlatform.transform.position = new Vector3(0f, -1f);
+        Dialogue5 cut = Make("Dialogue5").AddComponent<Dialogue5>();
+        cut.boss = boss.gameObject;
+        Fill(cut).icon.AddComponent<Animator>();
+        cut.screenFade.SetActive(false);
+
+        Animator camAnim = Camera.main.GetComponent<Animator>();
+        Host.Step();
+        Assert.True(Host.RunUntil(() => boss.lavaPlatform.activeSelf, 20f));
+        Assert.InRange(boss.clipSource.played.FindAll(n => n == "shootClip").Count, 2, 4);
+        Assert.Equal(new[] { "shake", "shake" }, camAnim.triggers);
+        Assert.Equal(1f, boss.transform.localScale.x);
+        Assert.True(Host.RunUntil(() => boss.transform.position.y == 4f, 2f));
+        Assert.True(Host.RunUntil(() => boss.lavaPlatform.transform.position.x == boss.transform.position.x, 1f));
+        Assert.True(Host.RunUntil(() => Array.Exists(boss.upPos, p => p.transform.position == boss.transform.position), 3f));
+        Assert.True(Host.RunUntil(() => boss.transform.position.y < 0.6f, 3f));
+
+        for (int i = 0; i < 10; i++)
+        {
+            Assert.False(Boss9.isDead);
+            Assert.True(Host.RunUntil(() => boss.GetComponent<Collider2D>().enabled, 3f));
+            Club(boss);
+        }
+        Assert.True(Boss9.isDead);
+        Host.Step();
+        Assert.False(Hero.GetComponent<Fred>().enabled);
+        Assert.Equal(10, SaveData.LoadGame().levelNo);
+        Host.RunSeconds(2.1f);
+        Assert.True(Hero.GetComponent<Rigidbody2D>().velocity.y > 0f && !cut.ground.activeSelf);
+        Host.RunSeconds(2f);
+        Assert.True(cut.dragon.activeSelf && !boss.gameObject.activeSelf);
+        Assert.Equal(boss.transform.position, cut.dragon.transform.position);
+        Assert.True(Host.RunUntil(() => cut.textField.text == "Where did they go? Nobody beats me and gets away with it!", 6f));
+        Assert.True(Host.RunUntil(() => Host.activeScene == "Map", 6f));
+        Assert.Empty(Host.errors);
+    }
 }
