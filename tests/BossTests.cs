@@ -243,7 +243,8 @@ public class BossTests : GameTest
         return Host.Prefab(web);
     }
 
-    static Rigidbody2D[] Webs(string name)
+    // The flying things of the given name, tagged Weapon as they hurt the hero.
+    static Rigidbody2D[] Fire(string name)
     {
         return Array.ConvertAll(Array.FindAll(GameObject.FindGameObjectsWithTag("Weapon"), w => w.name.StartsWith(name)), w => w.GetComponent<Rigidbody2D>());
     }
@@ -269,11 +270,11 @@ public class BossTests : GameTest
         Assert.Contains(boss.transform.position.x, new[] { -2f, -1f, 0f, 1f, 2f });
         Assert.Equal(1f, boss.transform.localScale.x);
         Host.RunSeconds(1.5f);
-        Rigidbody2D[] webs = Webs("WebH");
+        Rigidbody2D[] webs = Fire("WebH");
         Assert.True(webs.Length == 2 && webs[1].velocity.x == -5f);
         Assert.True(Host.RunUntil(() => boss.transform.position == boss.midPos.transform.position, 40f));
         Host.RunSeconds(2f);
-        webs = Webs("WebV");
+        webs = Fire("WebV");
         Assert.Equal(7, webs.Length);
         Assert.True(webs[0].velocity.x < 0f && webs[3].velocity.x == 0f && webs[6].velocity.x > 0f);
 
@@ -379,6 +380,71 @@ public class BossTests : GameTest
         Assert.Equal(boss.transform.position, cut.dragon.transform.position);
         Assert.True(Host.RunUntil(() => cut.textField.text == "Where did they go? Nobody beats me and gets away with it!", 6f));
         Assert.True(Host.RunUntil(() => Host.activeScene == "Map", 6f));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void FinalFightRunsFromTheFirstLineThroughBothFightsToTheExits()
+    {
+        Random.InitState(1);
+        Arena(-3f);
+        FinalBoss final = Boss<FinalBoss>(3.5f, 1f, "Mouth", "Body", "IdleCol", "LeanCol", "HitPoint");
+        final.GetComponent<Rigidbody2D>().isKinematic = false;
+        final.GetComponent<Rigidbody2D>().mass = 2f;
+        final.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 2f);
+        final.idleCol = final.transform.GetChild(2).gameObject;
+        final.leanCol = final.transform.GetChild(3).gameObject;
+        final.boulderPos = new Transform[4];
+        for (int i = 0; i < 4; i++) final.boulderPos[i] = Make("BoulderPos", 0.5f * i, 3f).transform;
+        final.flame = Prefabs.Trigger("Weapon", 0f, 0.3f, 5f, 0.6f);
+        final.projectile.tag = "Weapon";
+        GameObject boulder = Make("Boulder", 0f, 0f, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D));
+        boulder.GetComponent<CircleCollider2D>().radius = 0.3f;
+        final.boulder = Host.Prefab(boulder).GetComponent<Rigidbody2D>();
+        Fill(boulder.AddComponent<FinalBossBoulder>()).flame.tag = "Weapon";
+        final.gameObject.SetActive(false);
+        BabyDragon baby = Boss<BabyDragon>(2f, 0.5f, "Mouth", "Feet");
+        baby.GetComponent<Rigidbody2D>().isKinematic = false;
+        baby.GetComponent<Rigidbody2D>().mass = 2f;
+        baby.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1f);
+        baby.finalBoss = final.gameObject;
+        Dialogue6 cut = Make("Dialogue6").AddComponent<Dialogue6>();
+        Fill(cut).icon.AddComponent<Animator>();
+
+        Assert.True(Host.RunUntil(() => Dialogue6.startFight1, 4f));
+        Assert.Equal("I'll teach you to mess with me!", cut.textField.text);
+        Assert.Equal("dragon", cut.icon.GetComponent<Animator>().triggers[0]);
+        Assert.False(cut.dialogueBox.activeSelf);
+        Assert.True(Host.RunUntil(() => GameObject.Find("projectile(Clone)") != null, 1.1f));
+        for (int i = 0; i < 25; i++)
+        {
+            Assert.False(BabyDragon.isDead);
+            Shoot(baby);
+            Host.RunSeconds(1.25f);
+        }
+        Assert.True(BabyDragon.isDead);
+        Assert.True(Host.RunUntil(() => cut.textField.text == "OOOW! That does it! Help! MOMMA!", 4f));
+        Assert.True(Host.RunUntil(() => final.gameObject.activeSelf, 6f));
+        Shoot(final);
+        PlayerManager.heartCount = 2;
+        Assert.True(Host.RunUntil(() => cut.textField.text == "What are YOU doing in MY mountain? GET OUT! NOW!", 15f));
+        Assert.True(Host.RunUntil(() => cut.textField.text == "NEVER!", 8f));
+        Assert.True(Host.RunUntil(() => Dialogue6.startFight2, 2f));
+        Host.Step();
+        Assert.Equal(5, PlayerManager.heartCount);
+
+        Host.RunSeconds(1.05f);
+        Assert.Equal(new[] { -3.5f, -2.5f, -1.5f }, Array.ConvertAll(Fire("projectile"), f => f.velocity.x));
+        Host.RunSeconds(10f);
+        Assert.Equal(4, Fire("flame").Length);
+        for (int i = 0; i < 20; i++)
+        {
+            Assert.True(final.idleCol.activeSelf);
+            Shoot(final);
+            Host.RunSeconds(1.25f);
+        }
+        Assert.True(Host.RunUntil(() => cut.textField.text == "Beaten by a puny human!? Alright, alright already! I'll stop the lava!", 8f));
+        Assert.True(baby.exit1.activeSelf && baby.exit2.activeSelf && !baby.leftCol.activeSelf && !baby.rightCol.activeSelf);
         Assert.Empty(Host.errors);
     }
 }
