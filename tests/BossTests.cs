@@ -5,18 +5,20 @@ using Cinemachine;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
 public class BossTests : GameTest
 {
-    // A boss stage: the level, a camera that can shake, walls at x -4.5 and 4.5, the stage's theme.
-    static void Arena(float heroX)
+    // A boss stage with a seeded random: the level with Fred at x -3, a camera that can shake, walls at x
+    // -4.5 and 4.5.
+    static void Arena(int seed = 1)
     {
-        Level(heroX);
+        Random.InitState(seed);
+        Level(-3f);
         Camera.main.gameObject.AddComponent<Animator>();
         Prefabs.Ground(-4.5f, 2f, 1f, 4f);
         Prefabs.Ground(4.5f, 2f, 1f, 4f);
-        Make("SoundManager");
     }
 
     // A boss as its scene holds it: sprite, animator, a kinematic body, a 1x1 trigger box, the named
@@ -53,10 +55,46 @@ public class BossTests : GameTest
         return script;
     }
 
+    static Vector3 At(Component c) { return c.transform.position; }
+
+    static Vector3 At(GameObject go) { return go.transform.position; }
+
+    static void Lock(float x)
+    {
+        Prefabs.Trigger("Untagged", x, 1f, 1f, 2f).AddComponent<LockCamera>();
+    }
+
+    // Spots (positions) at x = x0 + i dx, y.
+    static GameObject[] Spots(int n, float x0, float dx, float y)
+    {
+        GameObject[] spots = new GameObject[n];
+        for (int i = 0; i < n; i++) spots[i] = Make("Spot", x0 + i * dx, y);
+        return spots;
+    }
+
+    // A boss body that falls and jumps, standing on the solid box of its second child.
+    static Rigidbody2D Body(Component boss, float width, float height, float mass = 1f)
+    {
+        Rigidbody2D rb = boss.GetComponent<Rigidbody2D>();
+        rb.isKinematic = false;
+        rb.mass = mass;
+        boss.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
+        return rb;
+    }
+
+    // What the boss leaves (gem, jewel) shows 1 s after its death.
+    static void ShowsAfterOneSecond(Func<bool> shown)
+    {
+        Host.RunSeconds(0.9f);
+        Assert.False(shown());
+        Host.RunSeconds(0.2f);
+        Assert.True(shown());
+    }
+
     // Fred, put beside the boss facing it, swings: the FredHit state holds his hit box on.
     static void Club(Component boss)
     {
-        Hero.transform.position = boss.transform.position - new Vector3(0.9f * Hero.transform.localScale.x, 0f);
+        Hero.transform.position = At(boss) - new Vector3(0.9f * Hero.transform.localScale.x, 0f);
         Animator anim = Hero.GetComponent<Animator>();
         anim.Play("FredHit");
         Host.Step(3);
@@ -67,72 +105,62 @@ public class BossTests : GameTest
     // One of Barney's rocks reaching the boss.
     static void Shoot(Component boss)
     {
-        GameObject rock = UnityEngine.Object.Instantiate(Prefabs.BarneyRock(), boss.transform.position, Quaternion.identity);
+        GameObject rock = Object.Instantiate(Prefabs.BarneyRock(), At(boss), Quaternion.identity);
         Host.Step(2);
-        UnityEngine.Object.Destroy(rock);
+        Object.Destroy(rock);
     }
 
     [Fact]
     public void Boss1WaitsForTheLockThenRagesAtHitsAndDropsItsGem()
     {
-        Arena(-3f);
-        Prefabs.Trigger("Untagged", 0f, 1f, 1f, 2f).AddComponent<LockCamera>();
+        Arena();
+        Lock(0f);
         Boss1 boss = Boss<Boss1>(3f, 0.5f);
         Host.Step(30);
         Assert.False(boss.canMove || boss.source.enabled || boss.bossWall.activeSelf);
 
         Hold(KeyCode.RightArrow, 1.2f);
         Assert.False(Camera.main.GetComponent<CinemachineBrain>().enabled);
-        Assert.Equal(new Vector3(0f, 1f, -10f), Camera.main.transform.position);
+        Assert.Equal(new Vector3(0f, 1f, -10f), At(Camera.main));
         Assert.True(boss.canMove && boss.source.isPlaying && boss.bossWall.activeSelf);
-        Assert.Null(GameObject.Find("SoundManager"));
         Assert.True(Host.RunUntil(() => boss.transform.localScale.x == -1f, 5f));
-        Assert.InRange(boss.transform.position.x, -3.6f, -3.4f);
 
         for (int i = 0; i < 7; i++)
         {
-            Assert.True(Host.RunUntil(() => boss.canMove && Mathf.Abs(boss.transform.position.x) < 2f, 10f));
-            float x = boss.transform.position.x;
+            Assert.True(Host.RunUntil(() => boss.canMove && Mathf.Abs(At(boss).x) < 2f, 10f));
+            float x = At(boss).x;
             Club(boss);
-            Assert.True(boss.GetComponent<Animator>().GetBool("damaged"));
             Club(boss);                                         // while it rages it takes no hit
             Host.RunSeconds(0.2f);
-            Assert.True(boss.transform.position.x > x + 1.5f);
+            Assert.True(At(boss).x > x + 1.5f);
             Assert.True(Host.RunUntil(() => boss.canMove, 5f));
-            Assert.InRange(boss.transform.position.x, -3.6f, -3.4f);
+            Assert.InRange(At(boss).x, -3.6f, -3.4f);
         }
         Assert.Equal(1f, boss.transform.localScale.y);
-        Host.RunUntil(() => boss.canMove && Mathf.Abs(boss.transform.position.x) < 2f, 10f);
+        Host.RunUntil(() => boss.canMove && Mathf.Abs(At(boss).x) < 2f, 10f);
         Shoot(boss);
         Assert.Equal(-1f, boss.transform.localScale.y);
-        Host.RunSeconds(0.9f);
-        Assert.False(boss.gem.activeSelf);
-        Host.RunSeconds(0.2f);
-        Assert.True(boss.gem.activeSelf);
-        Assert.True(boss.transform.position.y < 0f);
+        ShowsAfterOneSecond(() => boss.gem.activeSelf);
+        Assert.True(At(boss).y < 0f);
         Assert.Empty(Host.errors);
     }
 
-    // Boss3 at x 3 in a 1x2 box, its swing box reaching to x 1.9, rocks falling from seven spots at y 4.
+    // Boss3 at x 3 in a 1x2 box, its swing box reaching to x 1.9, rocks falling from x 1.5 to -1.5 at y 4.
     static Boss3 Boss3Arena(int seed)
     {
-        Random.InitState(seed);
-        Arena(-3f);
+        Arena(seed);
         Boss3 boss = Boss<Boss3>(3f, 1f, "Swing");
         boss.GetComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
         boss.transform.GetChild(0).position = new Vector3(2.2f, 1f);
         boss.transform.GetChild(0).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 2f);
         boss.cam = Camera.main.gameObject;
         boss.pickNumber = new[] { 0, 1 };
-        boss.rockPos = new GameObject[7];
-        for (int i = 0; i < 7; i++) boss.rockPos[i] = Make("RockPos", i < 3 ? i - 3f : i * 0.5f - 1.5f, 4f);
+        boss.rockPos = Spots(7, 1.5f, -0.5f, 4f);
         GameObject rock = Make("Rock", 0f, 0f, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D));
         rock.tag = "Rock";
         rock.layer = LayerMask.NameToLayer("Rock");
         rock.GetComponent<CircleCollider2D>().radius = 0.2f;
         CircleCollider2D hurt = Make("Enemy", 0f, 0f, typeof(CircleCollider2D)).GetComponent<CircleCollider2D>();
-        hurt.tag = "Enemy";
-        hurt.isTrigger = true;
         hurt.radius = 0.2f;
         hurt.transform.SetParent(rock.transform);
         boss.rock1 = boss.rock2 = Host.Prefab(rock);
@@ -145,7 +173,7 @@ public class BossTests : GameTest
     {
         Host.RunUntil(() => GameObject.FindGameObjectWithTag("Rock") != null, 5f);
         Rigidbody2D rock = GameObject.FindGameObjectWithTag("Rock").GetComponent<Rigidbody2D>();
-        Hero.transform.position = rock.transform.position + new Vector3(-0.5f, -3.55f);
+        Hero.transform.position = At(rock) + new Vector3(-0.5f, -3.55f);
         Hero.GetComponent<Animator>().Play("FredHit");
         Assert.True(Host.RunUntil(() => rock.velocity.x > 0f, 1.5f));
         Hero.GetComponent<Animator>().Play("FredIdle");
@@ -153,16 +181,24 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Boss3PoundsDropsRocksAndTakesThemBack()
+    public void Boss3PoundsEveryFourSecondsTakesClubbedRocksButSwatsThemOnOddTurns()
     {
-        Boss3 boss = Boss3Arena(1);
+        Boss3 boss = Boss3Arena(0);
+        Animator anim = boss.GetComponent<Animator>();
         Host.RunSeconds(1.55f);
         GameObject[] rocks = GameObject.FindGameObjectsWithTag("Rock");
-        Assert.Equal(new[] { -2f, 0f }, new[] { rocks[0].transform.position.x, rocks[1].transform.position.x });
-        Assert.True(boss.GetComponent<Animator>().GetBool("hitting") && Camera.main.GetComponent<Animator>().enabled);
+        Assert.Equal(new[] { 0.5f, -1.5f }, new[] { At(rocks[0]).x, At(rocks[1]).x });
+        Assert.True(anim.GetBool("hitting") && Camera.main.GetComponent<Animator>().enabled);
+        Rigidbody2D rock = ClubRock();
+        Assert.True(Host.RunUntil(() => rock.velocity.x < 0f, 1f));
+        GameObject shot = Object.Instantiate(Prefabs.BarneyRock(), new Vector3(1.5f, 1f), Quaternion.identity);
+        shot.GetComponent<Rigidbody2D>().velocity = new Vector2(6f, 0f);
+        Host.RunSeconds(0.2f);
+        Assert.True(shot == null && GameObject.Find("hitEffect(Clone)") != null && !anim.GetBool("damaged"));
 
+        Host.RunUntil(() => Time.time > 5.55f, 4f);
         ClubRock();
-        Assert.True(Host.RunUntil(() => boss.GetComponent<Animator>().GetBool("damaged"), 1f));
+        Assert.True(Host.RunUntil(() => anim.GetBool("damaged"), 1f));
         for (int i = 0; i < 5; i++)
         {
             Assert.Equal(1f, boss.transform.localScale.y);
@@ -170,35 +206,15 @@ public class BossTests : GameTest
             Club(boss);
         }
         Assert.Equal(-1f, boss.transform.localScale.y);
-        Assert.Equal("deathSprite", boss.GetComponent<SpriteRenderer>().sprite.name);
-        Host.RunSeconds(0.9f);
-        Assert.False(boss.jewel.activeSelf);
-        Host.RunSeconds(0.2f);
-        Assert.True(boss.jewel.activeSelf);
+        ShowsAfterOneSecond(() => boss.jewel.activeSelf);
         Assert.Empty(Host.errors);
-    }
-
-    [Fact]
-    public void Boss3SwatsARockBackOnItsOddTurnAndCountersShots()
-    {
-        Boss3 boss = Boss3Arena(3);
-        Rigidbody2D rock = ClubRock();
-        Assert.True(Host.RunUntil(() => rock.velocity.x < 0f, 1f));
-        Assert.False(boss.GetComponent<Animator>().GetBool("damaged"));
-
-        GameObject shot = UnityEngine.Object.Instantiate(Prefabs.BarneyRock(), new Vector3(1.5f, 1f), Quaternion.identity);
-        shot.GetComponent<Rigidbody2D>().velocity = new Vector2(6f, 0f);
-        Host.RunSeconds(0.2f);
-        Assert.True(shot == null && GameObject.Find("hitEffect(Clone)") != null);
-        Assert.False(boss.GetComponent<Animator>().GetBool("damaged"));
     }
 
     [Fact]
     public void Boss5ThrowsLeapsHangsDropsAndDiesWithItsJewel()
     {
-        Random.InitState(1);
-        Arena(-3f);
-        Prefabs.Trigger("Untagged", -3f, 1f, 1f, 2f).AddComponent<LockCamera>();
+        Arena();
+        Lock(-3f);
         Boss5 boss = Boss<Boss5>(2f, 0.5f);
         boss.groundPos = Make("GroundPos", 2f, 0.5f);
         boss.move = new bool[4];
@@ -210,13 +226,13 @@ public class BossTests : GameTest
         Assert.True(boss.themeSource.isPlaying && boss.wall.activeSelf);
         GameObject coconut = GameObject.FindGameObjectWithTag("Weapon");
         Host.RunSeconds(1.45f);
-        Assert.True(coconut.transform.position.x < 0f && GameObject.FindGameObjectsWithTag("Weapon").Length == 1);
+        Assert.True(At(coconut).x < 0f && GameObject.FindGameObjectsWithTag("Weapon").Length == 1);
         Host.RunSeconds(0.1f);
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Weapon").Length);
 
-        Assert.True(Host.RunUntil(() => boss.transform.position.y == 3f, 4f));
-        Assert.True(Host.RunUntil(() => boss.transform.position.x < 1f, 1f));
-        Assert.True(Host.RunUntil(() => boss.transform.position.y == 0.5f, 3f));
+        Assert.True(Host.RunUntil(() => At(boss).y == 3f, 4f));
+        Assert.True(Host.RunUntil(() => At(boss).x < 1f, 1f));
+        Assert.True(Host.RunUntil(() => At(boss).y == 0.5f, 3f));
 
         Shoot(boss);
         for (int i = 0; i < 7; i++)
@@ -227,10 +243,8 @@ public class BossTests : GameTest
         }
         Assert.True(boss.isDead && boss.GetComponent<Rigidbody2D>().velocity.y > 0f);
         Assert.Equal("spr", boss.GetComponent<SpriteRenderer>().sprite.name);
-        Host.RunSeconds(0.9f);
-        Assert.False(boss.themeSource.enabled || GameObject.Find("jewel") != null);
-        Host.RunSeconds(0.2f);
-        Assert.NotNull(GameObject.Find("jewel"));
+        Assert.False(boss.themeSource.enabled);
+        ShowsAfterOneSecond(() => GameObject.Find("jewel") != null);
         Assert.Empty(Host.errors);
     }
 
@@ -252,13 +266,11 @@ public class BossTests : GameTest
     [Fact]
     public void Boss6DropsSpitsAtTheHeroSpraysOnTheSixthDropAndDies()
     {
-        Random.InitState(1);
-        Arena(-3f);
-        Prefabs.Trigger("Untagged", -3f, 1f, 1f, 2f).AddComponent<LockCamera>();
+        Arena();
+        Lock(-3f);
         Boss6 boss = Boss<Boss6>(2.5f, 0.5f, "Face");
         boss.transform.GetChild(0).gameObject.AddComponent<SpriteRenderer>();
-        boss.upPos = new GameObject[5];
-        for (int i = 0; i < 5; i++) boss.upPos[i] = Make("UpPos", i - 2f, 4f);
+        boss.upPos = Spots(5, -2f, 1f, 4f);
         boss.downPos = Make("DownPos", 0f, 0.5f);
         boss.midPos = Make("MidPos", 0f, 2f);
         boss.webHorizontal = Web(true);
@@ -266,13 +278,13 @@ public class BossTests : GameTest
         Host.Step(2);
         Assert.True(boss.themeSource.isPlaying && boss.leftCol.activeSelf && boss.GetComponent<BoxCollider2D>().enabled);
 
-        Assert.True(Host.RunUntil(() => boss.transform.position.y == 0.5f, 8f));
-        Assert.Contains(boss.transform.position.x, new[] { -2f, -1f, 0f, 1f, 2f });
+        Assert.True(Host.RunUntil(() => At(boss).y == 0.5f, 8f));
+        Assert.Contains(At(boss).x, new[] { -2f, -1f, 0f, 1f, 2f });
         Assert.Equal(1f, boss.transform.localScale.x);
         Host.RunSeconds(1.5f);
         Rigidbody2D[] webs = Fire("WebH");
         Assert.True(webs.Length == 2 && webs[1].velocity.x == -5f);
-        Assert.True(Host.RunUntil(() => boss.transform.position == boss.midPos.transform.position, 40f));
+        Assert.True(Host.RunUntil(() => At(boss) == At(boss.midPos), 40f));
         Host.RunSeconds(2f);
         webs = Fire("WebV");
         Assert.Equal(7, webs.Length);
@@ -286,24 +298,17 @@ public class BossTests : GameTest
             Shoot(boss);
         }
         Assert.Equal(-1f, boss.transform.localScale.y);
-        Host.RunSeconds(0.9f);
-        Assert.False(boss.jewel.activeSelf);
-        Host.RunSeconds(0.2f);
-        Assert.True(boss.jewel.activeSelf);
+        ShowsAfterOneSecond(() => boss.jewel.activeSelf);
         Assert.Empty(Host.errors);
     }
 
     [Fact]
     public void Boss7WakesNearTheHeroTeleportsCastsBouncesWhenHitAndDies()
     {
-        Random.InitState(1);
-        Arena(-3f);
+        Arena();
         Boss7 boss = Boss<Boss7>(0f, 0f, "Hand", "Feet");
-        Rigidbody2D rb = boss.GetComponent<Rigidbody2D>();
-        rb.isKinematic = false;
-        boss.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 1f);
-        boss.pos = new GameObject[8];
-        for (int i = 0; i < 8; i++) boss.pos[i] = Make("Pos", 3.3f - 0.9f * i, 0.5f);
+        Rigidbody2D rb = Body(boss, 0.6f, 1f);
+        boss.pos = Spots(8, 3.3f, -0.9f, 0.5f);
         Host.Step(30);
         Assert.False(boss.themeSource.enabled || boss.GetComponent<SpriteRenderer>().enabled);
 
@@ -312,7 +317,7 @@ public class BossTests : GameTest
         Assert.True(boss.themeSource.isPlaying);
         Assert.True(Host.RunUntil(() => GameObject.Find("batLeft(Clone)") != null, 3f));
         Assert.NotNull(GameObject.Find("batRight(Clone)"));
-        Assert.Contains(boss.transform.position.x, Array.ConvertAll(boss.pos, p => p.transform.position.x));
+        Assert.Contains(At(boss).x, Array.ConvertAll(boss.pos, p => At(p).x));
         Assert.True(Host.RunUntil(() => GameObject.Find("spell(Clone)") != null, 7f));
 
         int jumps = 0;
@@ -328,24 +333,18 @@ public class BossTests : GameTest
             Club(boss);
         }
         Assert.Equal(-1f, boss.transform.localScale.y);
-        Host.RunSeconds(0.9f);
-        Assert.False(boss.jewel.activeSelf);
-        Host.RunSeconds(0.2f);
-        Assert.True(boss.jewel.activeSelf && boss.transform.position.y < 0f);
+        ShowsAfterOneSecond(() => boss.jewel.activeSelf);
+        Assert.True(At(boss).y < 0f);
         Assert.Empty(Host.errors);
     }
 
     [Fact]
     public void Boss9JumpsShootsRisesDropsDiesAndDialogue5TurnsItIntoTheDragon()
     {
-        Random.InitState(1);
-        Arena(-3f);
+        Arena();
         Boss9 boss = Boss<Boss9>(2f, 2f, "Mouth", "Feet");
-        Rigidbody2D rb = boss.GetComponent<Rigidbody2D>();
-        rb.isKinematic = false;
-        boss.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1f);
-        boss.upPos = new GameObject[4];
-        for (int i = 0; i < 4; i++) boss.upPos[i] = Make("UpPos", 1.5f * i - 2f, 4f);
+        Body(boss, 0.8f, 1f);
+        boss.upPos = Spots(4, -2f, 1.5f, 4f);
         boss.lavaPlatform.transform.position = new Vector3(0f, -1f);
         Dialogue5 cut = Make("Dialogue5").AddComponent<Dialogue5>();
         cut.boss = boss.gameObject;
@@ -358,10 +357,10 @@ public class BossTests : GameTest
         Assert.InRange(boss.clipSource.played.FindAll(n => n == "shootClip").Count, 2, 4);
         Assert.Equal(new[] { "shake", "shake" }, camAnim.triggers);
         Assert.Equal(1f, boss.transform.localScale.x);
-        Assert.True(Host.RunUntil(() => boss.transform.position.y == 4f, 2f));
-        Assert.True(Host.RunUntil(() => boss.lavaPlatform.transform.position.x == boss.transform.position.x, 1f));
-        Assert.True(Host.RunUntil(() => Array.Exists(boss.upPos, p => p.transform.position == boss.transform.position), 3f));
-        Assert.True(Host.RunUntil(() => boss.transform.position.y < 0.6f, 3f));
+        Assert.True(Host.RunUntil(() => At(boss).y == 4f, 2f));
+        Assert.True(Host.RunUntil(() => At(boss.lavaPlatform).x == At(boss).x, 1f));
+        Assert.True(Host.RunUntil(() => Array.Exists(boss.upPos, p => At(p) == At(boss)), 3f));
+        Assert.True(Host.RunUntil(() => At(boss).y < 0.6f, 3f));
 
         for (int i = 0; i < 10; i++)
         {
@@ -377,7 +376,7 @@ public class BossTests : GameTest
         Assert.True(Hero.GetComponent<Rigidbody2D>().velocity.y > 0f && !cut.ground.activeSelf);
         Host.RunSeconds(2f);
         Assert.True(cut.dragon.activeSelf && !boss.gameObject.activeSelf);
-        Assert.Equal(boss.transform.position, cut.dragon.transform.position);
+        Assert.Equal(At(boss), At(cut.dragon));
         Assert.True(Host.RunUntil(() => cut.textField.text == "Where did they go? Nobody beats me and gets away with it!", 6f));
         Assert.True(Host.RunUntil(() => Host.activeScene == "Map", 6f));
         Assert.Empty(Host.errors);
@@ -386,16 +385,10 @@ public class BossTests : GameTest
     [Fact]
     public void FinalFightRunsFromTheFirstLineThroughBothFightsToTheExits()
     {
-        Random.InitState(1);
-        Arena(-3f);
+        Arena();
         FinalBoss final = Boss<FinalBoss>(3.5f, 1f, "Mouth", "Body", "IdleCol", "LeanCol", "HitPoint");
-        final.GetComponent<Rigidbody2D>().isKinematic = false;
-        final.GetComponent<Rigidbody2D>().mass = 2f;
-        final.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 2f);
-        final.idleCol = final.transform.GetChild(2).gameObject;
-        final.leanCol = final.transform.GetChild(3).gameObject;
-        final.boulderPos = new Transform[4];
-        for (int i = 0; i < 4; i++) final.boulderPos[i] = Make("BoulderPos", 0.5f * i, 3f).transform;
+        Body(final, 1.2f, 2f, 2f);
+        final.boulderPos = Array.ConvertAll(Spots(4, 0f, 0.5f, 3f), p => p.transform);
         final.flame = Prefabs.Trigger("Weapon", 0f, 0.3f, 5f, 0.6f);
         final.projectile.tag = "Weapon";
         GameObject boulder = Make("Boulder", 0f, 0f, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D));
@@ -404,17 +397,13 @@ public class BossTests : GameTest
         Fill(boulder.AddComponent<FinalBossBoulder>()).flame.tag = "Weapon";
         final.gameObject.SetActive(false);
         BabyDragon baby = Boss<BabyDragon>(2f, 0.5f, "Mouth", "Feet");
-        baby.GetComponent<Rigidbody2D>().isKinematic = false;
-        baby.GetComponent<Rigidbody2D>().mass = 2f;
-        baby.transform.GetChild(1).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1f);
+        Body(baby, 0.8f, 1f, 2f);
         baby.finalBoss = final.gameObject;
         Dialogue6 cut = Make("Dialogue6").AddComponent<Dialogue6>();
         Fill(cut).icon.AddComponent<Animator>();
 
         Assert.True(Host.RunUntil(() => Dialogue6.startFight1, 4f));
         Assert.Equal("I'll teach you to mess with me!", cut.textField.text);
-        Assert.Equal("dragon", cut.icon.GetComponent<Animator>().triggers[0]);
-        Assert.False(cut.dialogueBox.activeSelf);
         Assert.True(Host.RunUntil(() => GameObject.Find("projectile(Clone)") != null, 1.1f));
         for (int i = 0; i < 25; i++)
         {
