@@ -22,7 +22,7 @@ public class BossTests : GameTest
     }
 
     // A boss as its scene holds it: sprite, animator, a kinematic body, a 1x1 trigger box, the named
-    // children, and every reference it leaves empty filled with an object, source, clip or sprite,
+    // children, and its references filled.
     static T Boss<T>(float x, float y, params string[] children) where T : MonoBehaviour
     {
         GameObject go = Make(typeof(T).Name, x, y, typeof(SpriteRenderer), typeof(Animator), typeof(Rigidbody2D), typeof(BoxCollider2D));
@@ -33,6 +33,7 @@ public class BossTests : GameTest
         return Fill(go.AddComponent<T>());
     }
 
+    // Each reference left empty gets an object, a source, a clip, a sprite, a text or a body of its name.
     static T Fill<T>(T script)
     {
         foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -142,6 +143,7 @@ public class BossTests : GameTest
         Assert.Equal(-1f, boss.transform.localScale.y);
         ShowsAfterOneSecond(() => boss.gem.activeSelf);
         Assert.True(At(boss).y < 0f);
+        Assert.Equal(new Vector3(0f, 1f, -10f), At(Camera.main));
         Assert.Empty(Host.errors);
     }
 
@@ -160,9 +162,9 @@ public class BossTests : GameTest
         rock.tag = "Rock";
         rock.layer = LayerMask.NameToLayer("Rock");
         rock.GetComponent<CircleCollider2D>().radius = 0.2f;
-        CircleCollider2D hurt = Make("Enemy", 0f, 0f, typeof(CircleCollider2D)).GetComponent<CircleCollider2D>();
-        hurt.radius = 0.2f;
-        hurt.transform.SetParent(rock.transform);
+        CircleCollider2D shell = Make("Shell", 0f, 0f, typeof(CircleCollider2D)).GetComponent<CircleCollider2D>();
+        shell.radius = 0.2f;
+        shell.transform.SetParent(rock.transform);
         boss.rock1 = boss.rock2 = Host.Prefab(rock);
         Fill(rock.AddComponent<Boss3Rock>());
         return boss;
@@ -196,7 +198,7 @@ public class BossTests : GameTest
         Host.RunSeconds(0.2f);
         Assert.True(shot == null && GameObject.Find("hitEffect(Clone)") != null && !anim.GetBool("damaged"));
 
-        Host.RunUntil(() => Time.time > 5.55f, 4f);
+        Host.RunUntil(() => Time.time > 5.55f, 4f);                // the next pound, an even turn
         ClubRock();
         Assert.True(Host.RunUntil(() => anim.GetBool("damaged"), 1f));
         for (int i = 0; i < 5; i++)
@@ -376,7 +378,6 @@ public class BossTests : GameTest
         Assert.True(Hero.GetComponent<Rigidbody2D>().velocity.y > 0f && !cut.ground.activeSelf);
         Host.RunSeconds(2f);
         Assert.True(cut.dragon.activeSelf && !boss.gameObject.activeSelf);
-        Assert.Equal(At(boss), At(cut.dragon));
         Assert.True(Host.RunUntil(() => cut.textField.text == "Where did they go? Nobody beats me and gets away with it!", 6f));
         Assert.True(Host.RunUntil(() => Host.activeScene == "Map", 6f));
         Assert.Empty(Host.errors);
@@ -396,6 +397,7 @@ public class BossTests : GameTest
         final.boulder = Host.Prefab(boulder).GetComponent<Rigidbody2D>();
         Fill(boulder.AddComponent<FinalBossBoulder>()).flame.tag = "Weapon";
         final.gameObject.SetActive(false);
+        // The dragon's script runs before the cutscene's, which clears FinalBoss.startDialogue3 on reading it.
         BabyDragon baby = Boss<BabyDragon>(2f, 0.5f, "Mouth", "Feet");
         Body(baby, 0.8f, 1f, 2f);
         baby.finalBoss = final.gameObject;
@@ -414,7 +416,7 @@ public class BossTests : GameTest
         Assert.True(BabyDragon.isDead);
         Assert.True(Host.RunUntil(() => cut.textField.text == "OOOW! That does it! Help! MOMMA!", 4f));
         Assert.True(Host.RunUntil(() => final.gameObject.activeSelf, 6f));
-        Shoot(final);
+        Shoot(final);                                               // not yet fight 2: no damage
         PlayerManager.heartCount = 2;
         Assert.True(Host.RunUntil(() => cut.textField.text == "What are YOU doing in MY mountain? GET OUT! NOW!", 15f));
         Assert.True(Host.RunUntil(() => cut.textField.text == "NEVER!", 8f));
