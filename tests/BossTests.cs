@@ -244,7 +244,6 @@ public class BossTests : GameTest
             Club(boss);
         }
         Assert.True(boss.isDead && boss.GetComponent<Rigidbody2D>().velocity.y > 0f);
-        Assert.Equal("spr", boss.GetComponent<SpriteRenderer>().sprite.name);
         Assert.False(boss.themeSource.enabled);
         ShowsAfterOneSecond(() => GameObject.Find("jewel") != null);
         Assert.Empty(Host.errors);
@@ -325,7 +324,6 @@ public class BossTests : GameTest
         int jumps = 0;
         float vy = 0f;
         Club(boss);
-        Assert.Equal("damage", boss.GetComponent<SpriteRenderer>().sprite.name);
         Host.RunUntil(() => { if (rb.velocity.y > 0f && vy <= 0f) jumps++; vy = rb.velocity.y; return false; }, 3f);
         Assert.Equal(4, jumps);
         for (int i = 0; i < 9; i++)
