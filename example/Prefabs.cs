@@ -328,6 +328,20 @@ public static class Prefabs
         return enemy;
     }
 
+    // Fred's club swing as his animator plays it: Z, the FredHit state (hit box on), then the
+    // FredHit_2 frame that ends it.
+    public static void Swing(GameObject fred)
+    {
+        Input.PressKey(KeyCode.Z);
+        Host.Step();
+        Input.ReleaseKey(KeyCode.Z);
+        fred.GetComponent<Animator>().Play("FredHit");
+        Host.Step(2);
+        fred.GetComponent<Animator>().Play("FredIdle");
+        fred.GetComponent<SpriteRenderer>().sprite = Sprite("FredHit_2");
+        Host.Step(9);
+    }
+
     // Sets a serialized private field, as the engine's scene loader does.
     public static void Set(object target, string field, object value)
     {

@@ -59,7 +59,7 @@ public static class Program
         Input.PressKey(KeyCode.RightArrow);
         PlayUntil(() => enemy.transform.position.x - Hero().transform.position.x < 0.8f, 10f);
         Input.ReleaseKey(KeyCode.RightArrow);
-        Swing();
+        Prefabs.Swing(Hero());
         PlayUntil(() => enemy.isDead, 1f);
 
         Console.WriteLine("swap to Barney and back");
@@ -85,20 +85,6 @@ public static class Program
         Input.PressKey(key);
         Play(0.05f);
         Input.ReleaseKey(key);
-    }
-
-    // The club swing as the clip plays it: the FredHit state, then its FredHit_2 frame.
-    static void Swing()
-    {
-        Tap(KeyCode.Z);
-        Animator anim = Hero().GetComponent<Animator>();
-        SpriteRenderer sprite = Hero().GetComponent<SpriteRenderer>();
-        anim.Play("FredHit");
-        Play(0.15f);
-        sprite.sprite = Prefabs.Sprite("FredHit_2");
-        Play(0.15f);
-        anim.Play("FredIdle");
-        sprite.sprite = Prefabs.Sprite("FredIdle");
     }
 
     static void Play(float seconds) { PlayUntil(() => false, seconds); }

@@ -21,23 +21,7 @@ public static class Scenes
         PlayerManager manager = Prefabs.PlayerManager(0f, 0.5f);
         GameObject fade = manager.fadeScreen;
 
-        GameObject enemy = new GameObject("Furby");
-        enemy.tag = "Enemy";
-        enemy.transform.position = new Vector3(12f, 0.25f);
-        enemy.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-        enemy.AddComponent<Animator>();
-        enemy.AddComponent<AudioSource>().playOnAwake = false;
-        EnemyController controller = enemy.AddComponent<EnemyController>();
-        controller.playerRadius = 3f;
-        controller.speed = 0.5f;
-        controller.deathClip = Prefabs.Clip("EnemyHit");
-        controller.hitEffect = Host.Prefab(new GameObject("HitEffect"));
-        enemy.AddComponent<Furby>();
-        GameObject signal = new GameObject("Signal");
-        signal.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-        signal.GetComponent<BoxCollider2D>().isTrigger = true;
-        signal.transform.SetParent(enemy.transform);
-        signal.transform.localPosition = Vector3.zero;
+        Prefabs.Enemy(typeof(Furby), 12f, 0.25f, true);
 
         GameObject border = Prefabs.Trigger("Border", 10f, -6f, 40f, 1f);
         border.AddComponent<Border>().screenFade = fade;

@@ -42,20 +42,6 @@ public class DeviceTests : GameTest
         return wheel.AddComponent<T>();
     }
 
-    // Fred's club swing as his animator plays it: Z, the FredHit state (hit box on), then the
-    // FredHit_2 frame that ends it.
-    static void Swing()
-    {
-        Input.PressKey(KeyCode.Z);
-        Host.Step();
-        Input.ReleaseKey(KeyCode.Z);
-        Hero.GetComponent<Animator>().Play("FredHit");
-        Host.Step(2);
-        Hero.GetComponent<Animator>().Play("FredIdle");
-        Hero.GetComponent<SpriteRenderer>().sprite = Prefabs.Sprite("FredHit_2");
-        Host.Step(9);
-    }
-
     [Fact]
     public void ClubHitRollsTheWheelThatCarriesTheHeroPastItsEdge()
     {
@@ -71,7 +57,7 @@ public class DeviceTests : GameTest
         Make("Launch", 1f, 0.3f).transform.SetParent(d.transform);
         Host.RunSeconds(0.5f);
 
-        Swing();
+        Prefabs.Swing(Hero);
         Assert.Equal("Detonated", Shown(d));
         Assert.False(holder.GetComponent<Rigidbody2D>().isKinematic);
         Host.RunSeconds(0.7f);
@@ -106,7 +92,7 @@ public class DeviceTests : GameTest
         Host.RunSeconds(0.5f);
         Assert.Equal(3f, At(wheel).y);
 
-        Swing();
+        Prefabs.Swing(Hero);
         Assert.Equal("Detonated", Shown(d));
         Assert.True(Host.RunUntil(() => wheel.grounded, 1f));
         Assert.Equal(0.5f, At(wheel).y, 3);
@@ -136,15 +122,15 @@ public class DeviceTests : GameTest
         d3.finalTarget = Make("FinalTarget", -7f, 1.5f);
         Host.RunSeconds(0.5f);
 
-        Swing();
-        Swing();
+        Prefabs.Swing(Hero);
+        Prefabs.Swing(Hero);
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Ground").Length);
         Assert.Equal(new Vector3(2f, 1f), At(GameObject.Find("Ground(Clone)").transform));
         Assert.Equal("Detonated", Shown(d2));
 
         // Turned to the left switch: 0.2 s after its hit the dino moves at 7.
         Hold(KeyCode.LeftArrow, 0.05f);
-        Swing();
+        Prefabs.Swing(Hero);
         Assert.Equal("Detonated", Shown(d3));
         Assert.Equal(-3f, d3.dino.transform.position.x);
         Host.RunSeconds(0.1f);
