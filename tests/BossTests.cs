@@ -387,7 +387,8 @@ public class BossTests : GameTest
         Arena();
         FinalBoss final = Boss<FinalBoss>(3.5f, 1f, "Mouth", "Body", "IdleCol", "LeanCol", "HitPoint");
         Body(final, 1.2f, 2f, 2f);
-        final.boulderPos = Array.ConvertAll(Spots(4, 0f, 0.5f, 3f), p => p.transform);
+        // The boss lands about x 0.75; its boulders drop between it and Fred, in its breath's reach.
+        final.boulderPos = Array.ConvertAll(Spots(4, -2f, 0.5f, 3f), p => p.transform);
         final.flame = Prefabs.Trigger("Weapon", 0f, 0.3f, 5f, 0.6f);
         final.projectile.tag = "Weapon";
         GameObject boulder = Make("Boulder", 0f, 0f, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D));
