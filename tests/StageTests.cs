@@ -223,7 +223,8 @@ public class StageTests : GameTest
         Prefabs.MainCamera();
         Prefabs.PlayerManager(0f, 0f).birdStage = true;
         Make("SoundManager");
-        BirdController bird = Put<BirdController>("Bird", 0f, 0f, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(AudioSource));
+        BirdController bird = Put<BirdController>("Bird", 0f, 0f, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(AudioSource), typeof(Animator));
+        bird.tag = "Player";
         bird.GetComponent<BoxCollider2D>().isTrigger = true;
         Make("Mouth", 0.5f, 0f).transform.SetParent(bird.transform);
         Make("Rider", 0f, 0.3f, typeof(SpriteRenderer), typeof(BoxCollider2D)).transform.SetParent(bird.transform);
@@ -343,6 +344,10 @@ public class StageTests : GameTest
         Assert.True(ScrollingBg.finish);
         Assert.Equal(new Vector2(5f, 0f), bird.GetComponent<Rigidbody2D>().velocity);
         Assert.False(bird.transform.GetChild(1).GetComponent<BoxCollider2D>().enabled);
+        Exit exit = Prefabs.Trigger("Exit", bird.transform.position.x + 2f, bird.transform.position.y).AddComponent<Exit>();
+        exit.screenFade = bird.fadeScreen;
+        Assert.True(Host.RunUntil(() => Exit.levelCleared, 1f));
+        Assert.False(bird.enabled);
     }
 
     static ScrollingBg Tile()
