@@ -295,13 +295,9 @@ public class Controller2D : RaycastController
         isDead = true;
         lifeCount--;
 
-        GameObject manager = GameObject.Find("PlayerManager");
-        if (manager != null && manager.GetComponent<SaveManager>() != null)
-        {
-            SaveManager save = manager.GetComponent<SaveManager>();
-            save.lifeCount = lifeCount;
-            SaveData.SaveGame(save);
-        }
+        SaveManager save = GameObject.Find("PlayerManager").GetComponent<SaveManager>();
+        save.lifeCount = lifeCount;
+        SaveData.SaveGame(save);
 
         // Switching off the hero's own script stops his input, gravity and movement.
         if (GetComponent<Fred>())
