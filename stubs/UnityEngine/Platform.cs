@@ -11,14 +11,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool echo = false; // host side: when true, log messages go to the console
-
-        public static void Log(object message) { if (echo) Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (echo) Console.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { if (echo) Console.WriteLine("Error: " + message); }
-
         // Nothing is drawn.
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
@@ -31,48 +24,28 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    // The required component types, as Unity names them (m_Type0..m_Type2; unused ones are null).
+    // The required component type, as Unity names it (m_Type0).
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-        }
     }
 
-    // Values as in Unity.
+    // The keys the game's axes and shortcuts read, with Unity's values.
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
+        Space = 32,
+        A = 97, D = 100, Q = 113, S = 115, W = 119, Z = 122,
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
     }
 
     // Keys pressed or released by the host between frames take effect at the next BeginFrame:
-    // GetKeyDown/GetKeyUp are true during that one frame, GetKey while the key stays held.
+    // GetKeyDown/GetKeyUp are true during that one frame, the axes while the key stays held.
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();        // live, as set by the host
@@ -84,7 +57,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
 
-        public static bool GetKey(KeyCode key) { return frameHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return frameDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return frameUp.Contains(key); }
 
@@ -149,8 +121,8 @@ namespace UnityEngine
     }
 
     // Kept in "prefs.txt" under Application.persistentDataPath: one "kind<TAB>key<TAB>value" line
-    // per entry (kind i, f or s; tab, newline and backslash escaped). Loaded on first use and again
-    // whenever the data path changes; written on every change and on Save.
+    // per entry (kind i or f; tab, newline and backslash escaped). Loaded on first use and again
+    // whenever the data path changes; written on every change.
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -179,9 +151,6 @@ namespace UnityEngine
                     case "f":
                         if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) values[key] = f;
                         break;
-                    case "s":
-                        values[key] = text;
-                        break;
                 }
             }
         }
@@ -194,8 +163,7 @@ namespace UnityEngine
             {
                 string kind, text;
                 if (pair.Value is int i) { kind = "i"; text = i.ToString(CultureInfo.InvariantCulture); }
-                else if (pair.Value is float f) { kind = "f"; text = f.ToString("R", CultureInfo.InvariantCulture); }
-                else { kind = "s"; text = (string)pair.Value; }
+                else { kind = "f"; text = ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture); }
                 sb.Append(kind).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(text)).Append('\n');
             }
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -239,11 +207,9 @@ namespace UnityEngine
         // A key stored with another type reads as the default.
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static bool HasKey(string key) { Ensure(); return values.ContainsKey(key); }
 
@@ -252,18 +218,6 @@ namespace UnityEngine
             Ensure();
             if (values.Remove(key)) Write();
         }
-
-        public static void DeleteAll()
-        {
-            Ensure();
-            values.Clear();
-            Write();
-        }
-
-        public static void Save() { Write(); }
-
-        // host side: forget what is in memory and read the file again on next use.
-        public static void Reload() { loadedFrom = null; values.Clear(); }
     }
 
     public enum NetworkReachability
