@@ -21,8 +21,7 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = new Color(1f, 1f, 1f, 1f);
-        public bool flipX, flipY;
+        public bool flipX;
         public int sortingOrder;
     }
 
@@ -37,28 +36,24 @@ namespace UnityEngine
         }
     }
 
-    // There are no animation assets: the current state changes only through Play. Parameters are
-    // stored and every change is logged for tests.
+    // There are no animation assets: the current state changes only through Play. Bools and
+    // triggers are stored, and every trigger is logged for tests.
     public class Animator : Behaviour
     {
         public float speed = 1f;
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly HashSet<string> setTriggers = new HashSet<string>();
 
-        [NonSerialized] public string currentState;                                   // host side: name given to the last Play, or null (runtime state, not copied by Instantiate)
+        [NonSerialized] string currentState;                                          // name given to the last Play, or null (runtime state, not copied by Instantiate)
         [NonSerialized] public List<string> triggers = new List<string>();            // host side: every SetTrigger name, in order
-        [NonSerialized] public List<KeyValuePair<string, bool>> boolHistory = new List<KeyValuePair<string, bool>>(); // host side: every SetBool
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { currentState = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(currentState); }
 
-        public void SetBool(string name, bool value) { bools[name] = value; boolHistory.Add(new KeyValuePair<string, bool>(name, value)); }
+        public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) ? v : setTriggers.Contains(name); }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
+        public void SetFloat(string name, float value) { }
         public void SetTrigger(string name) { setTriggers.Add(name); triggers.Add(name); }
-        public void ResetTrigger(string name) { setTriggers.Remove(name); }
         public bool IsTriggerSet(string name) { return setTriggers.Contains(name); } // host side: set and not reset
     }
 
@@ -83,7 +78,6 @@ namespace UnityEngine
         public bool loop;
         public bool playOnAwake = true;
         public float volume = 1f;
-        public bool mute;
 
         [NonSerialized] public List<string> played = new List<string>();  // host side: names of every clip started (Play, playOnAwake, PlayOneShot)
         [NonSerialized] public AudioClip lastClip;                        // host side: the clip started last
@@ -147,15 +141,11 @@ namespace UnityEngine
         void Update() { if (AudioListener.pause) pausedTime += Time.unscaledDeltaTime; }
     }
 
-    // Orthographic by default (this is a 2D game), looking along +z without rotation.
+    // Orthographic (this is a 2D game), looking along +z without rotation.
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        float? fixedAspect;
 
         public static Camera main
         {
@@ -172,43 +162,20 @@ namespace UnityEngine
 
         public float aspect
         {
-            get { return fixedAspect ?? (Screen.height > 0 ? (float)Screen.width / Screen.height : 1f); }
-            set { fixedAspect = value; }
-        }
-
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-
-        // Half the view's height in world units at distance d in front of the camera.
-        float HalfHeight(float d)
-        {
-            return orthographic ? orthographicSize : d * (float)Math.Tan(fieldOfView * Math.PI / 360.0);
+            get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
         }
 
         // Viewport (0..1, 0..1, distance) to world.
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
             Vector3 p = transform.position;
-            float h = HalfHeight(v.z), w = h * aspect;
+            float h = orthographicSize, w = h * aspect;
             return new Vector3(p.x + (v.x * 2f - 1f) * w, p.y + (v.y * 2f - 1f) * h, p.z + v.z);
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 world)
-        {
-            Vector3 p = transform.position;
-            float d = world.z - p.z, h = HalfHeight(d), w = h * aspect;
-            return new Vector3(((world.x - p.x) / w + 1f) / 2f, ((world.y - p.y) / h + 1f) / 2f, d);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 s)
         {
             return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 world)
-        {
-            Vector3 v = WorldToViewportPoint(world);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
     }
 }

@@ -17,13 +17,11 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        // A null camera (also `new Camera()`, which is not on a GameObject) means an overlay canvas,
-        // where world and screen coordinates are the same.
+        // The game passes `new Camera()`, which is not on a GameObject and so counts as none: an
+        // overlay canvas, where world and screen coordinates are the same.
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
         {
-            if (cam == null) return new Vector2(worldPoint.x, worldPoint.y);
-            Vector3 s = cam.WorldToScreenPoint(worldPoint);
-            return new Vector2(s.x, s.y);
+            return new Vector2(worldPoint.x, worldPoint.y);
         }
     }
 }
