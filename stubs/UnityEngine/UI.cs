@@ -45,10 +45,7 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
-        public Sprite selectedSprite;
-        public Sprite disabledSprite;
     }
 
     public class Selectable : MonoBehaviour
@@ -63,41 +60,18 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float minValue = 0f;
-        public float maxValue = 1f;
-        float current;
-
-        // Kept within [minValue, maxValue], as in Unity.
-        public float value
-        {
-            get { return current; }
-            set { current = value < minValue ? minValue : value > maxValue ? maxValue : value; }
-        }
+        public float value;
     }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
-
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position;
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public PointerEventData() : base(null) { } // host side convenience
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
 }
