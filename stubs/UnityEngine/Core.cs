@@ -56,11 +56,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Cloner.Clone(original, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Cloner.Clone(original, position);
@@ -84,8 +79,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         string tagName = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -190,19 +183,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in transform.children)
-            {
-                if (!child.gameObject.activeInHierarchy) continue;
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Host.Live())
@@ -238,9 +218,7 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public bool CompareTag(string tag) { return owner.CompareTag(tag); }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -368,17 +346,15 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         Vector3 local;
         Vector3 scale = Vector3.one;
-        Quaternion rot = Quaternion.identity;
 
         public Vector3 localPosition { get { return local; } set { local = value; } }
         public Vector3 localScale { get { return scale; } set { scale = value; } }
-        public Quaternion rotation { get { return rot; } set { rot = value; } }
 
         public Vector3 lossyScale
         {
@@ -418,29 +394,13 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return children[index]; }
 
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
-        }
-
         public void Translate(Vector3 translation) { position += translation; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public bool IsChildOf(Transform other)
         {
             for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
             return false;
         }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 
     public static class Time

@@ -27,7 +27,6 @@ namespace UnityEngine
         // host side: every scene load in order, and what the scripts threw (the engine logs and goes on)
         public static readonly List<string> loadedScenes = new List<string>();
         public static readonly List<Exception> errors = new List<Exception>();
-        public static bool echoErrors;
 
         // host side: a fresh engine, with its saves and preferences in the given folder
         public static void Reset(string persistentDataPath)
@@ -246,7 +245,6 @@ namespace UnityEngine
         internal static void Report(Exception e)
         {
             errors.Add(e);
-            if (echoErrors) Console.Error.WriteLine(e);
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)
@@ -296,15 +294,13 @@ namespace UnityEngine
             for (int i = 0; i < all.Count; i++) all.AddRange(all[i].children);
             return all;
         }
-
-        internal static bool InFrame { get { return inFrame; } }
     }
 
     // The copy Object.Instantiate makes: the whole hierarchy with the serialized field values of its
     // components, references into the copied hierarchy pointing at the copies.
     internal static class Cloner
     {
-        internal static T Clone<T>(T original, Vector3? position) where T : Object
+        internal static T Clone<T>(T original, Vector3 position) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null) throw new ArgumentException("Instantiate needs a GameObject or a component");
@@ -312,14 +308,10 @@ namespace UnityEngine
             GameObject copy = CopyObjects(source, null, map);
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
-            copy.transform.localPosition = position ?? source.transform.position;
+            copy.transform.localPosition = position;
             copy.transform.localScale = source.transform.lossyScale;
             copy.name = source.name + "(Clone)";
-            List<Behaviour> wake = new List<Behaviour>();
-            foreach (Transform t in Host.AllIn(copy.transform))
-            {
-                Host.Register(t.gameObject);
-            }
+            foreach (Transform t in Host.AllIn(copy.transform)) Host.Register(t.gameObject);
             foreach (Transform t in Host.AllIn(copy.transform))
                 foreach (Component c in t.gameObject.components.ToArray()) Host.ComponentAdded(c);
             return (T)map[original];
