@@ -23,7 +23,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -40,14 +39,7 @@ namespace UnityEngine
             }
         }
 
-        internal Vector2 Center
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
-            }
-        }
+        internal Vector2 Center { get { return transform.position; } }
     }
 
     public class BoxCollider2D : Collider2D
@@ -93,8 +85,6 @@ namespace UnityEngine
         FreezeAll = 7
     }
 
-    public enum ForceMode2D { Force, Impulse }
-
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -103,26 +93,21 @@ namespace UnityEngine
         public bool isKinematic;
         public RigidbodyConstraints2D constraints;
 
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-
-        // A force acts over one physics step of 0.02 s; an impulse at once.
-        public void AddForce(Vector2 force, ForceMode2D mode)
+        // A force acts over one physics step of 0.02 s.
+        public void AddForce(Vector2 force)
         {
             if (isKinematic) return;
-            velocity += force / mass * (mode == ForceMode2D.Force ? 0.02f : 1f);
+            velocity += force / mass * 0.02f;
         }
-
-        public Vector2 position { get { return transform.position; } set { transform.position = value; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point, normal;
+        public Vector2 point;
         public float distance;
 
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -130,18 +115,13 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public struct LayerMask
     {
         static string[] names;
         int mask;
-
-        public int value { get { return mask; } set { mask = value; } }
 
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int v) { return new LayerMask { mask = v }; }
@@ -165,8 +145,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(Names, layerName); }
 
-        public static string LayerToName(int layer) { return Names[layer] ?? ""; }
-
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -182,7 +160,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
+        static readonly Vector2 gravity = new Vector2(0f, -9.81f);
         static Dictionary<(Collider2D, Collider2D), bool> triggers = new Dictionary<(Collider2D, Collider2D), bool>();
         static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
@@ -190,12 +168,6 @@ namespace UnityEngine
         {
             triggers.Clear();
             contacts.Clear();
-            gravity = new Vector2(0f, -9.81f);
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
-        {
-            return Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers);
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
@@ -214,25 +186,24 @@ namespace UnityEngine
             foreach (Collider2D c in Host.Colliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (!RayHits(c, origin, dir, out float d, out Vector2 normal) || d > bestDist) continue;
+                if (!RayHits(c, origin, dir, out float d) || d > bestDist) continue;
                 if (best.collider != null && d == bestDist) continue;
                 bestDist = d;
-                best = new RaycastHit2D { collider = c, distance = d, point = origin + dir * d, normal = normal };
+                best = new RaycastHit2D { collider = c, distance = d, point = origin + dir * d };
             }
             return best;
         }
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
         {
             foreach (Collider2D c in Host.Colliders())
                 if ((layerMask & (1 << c.gameObject.layer)) != 0 && CircleOverlaps(c, point, radius)) return c;
             return null;
         }
 
-        static bool RayHits(Collider2D c, Vector2 o, Vector2 dir, out float dist, out Vector2 normal)
+        static bool RayHits(Collider2D c, Vector2 o, Vector2 dir, out float dist)
         {
             dist = 0f;
-            normal = -dir;
             if (c is CircleCollider2D circle)
             {
                 Vector2 toCenter = circle.Center - o;
@@ -242,13 +213,11 @@ namespace UnityEngine
                 float miss = toCenter.sqrMagnitude - along * along;
                 if (along < 0 || miss > r * r) return false;
                 dist = along - Mathf.Sqrt(r * r - miss);
-                normal = (o + dir * dist - circle.Center).normalized;
                 return true;
             }
             Bounds b = c.bounds;
             if (o.x >= b.min.x && o.x <= b.max.x && o.y >= b.min.y && o.y <= b.max.y) return true;
             float tMin = 0f, tMax = float.MaxValue;
-            Vector2 n = Vector2.zero;
             for (int axis = 0; axis < 2; axis++)
             {
                 float oa = axis == 0 ? o.x : o.y, da = axis == 0 ? dir.x : dir.y;
@@ -260,16 +229,11 @@ namespace UnityEngine
                 }
                 float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
                 float near = Mathf.Min(t1, t2), far = Mathf.Max(t1, t2);
-                if (near > tMin)
-                {
-                    tMin = near;
-                    n = axis == 0 ? new Vector2(-Mathf.Sign(da), 0f) : new Vector2(0f, -Mathf.Sign(da));
-                }
+                tMin = Mathf.Max(tMin, near);
                 tMax = Mathf.Min(tMax, far);
                 if (tMin > tMax) return false;
             }
             dist = tMin;
-            normal = n;
             return true;
         }
 
@@ -352,7 +316,7 @@ namespace UnityEngine
         static void SendTo(Collider2D own, Collider2D other, string message, bool collision)
         {
             if (own.gameObject == null || own.gameObject.destroyed) return;
-            object arg = collision ? (object)new Collision2D { collider = other, otherCollider = own } : other;
+            object arg = collision ? (object)new Collision2D { collider = other } : other;
             Rigidbody2D rb = own.attachedRigidbody;
             Host.SendToObject(own.gameObject, message, arg);
             if (rb != null && rb.gameObject != own.gameObject && !rb.gameObject.destroyed) Host.SendToObject(rb.gameObject, message, arg);
