@@ -161,8 +161,8 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         static readonly Vector2 gravity = new Vector2(0f, -9.81f);
-        static Dictionary<(Collider2D, Collider2D), bool> triggers = new Dictionary<(Collider2D, Collider2D), bool>();
-        static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        static HashSet<(Collider2D, Collider2D)> triggers = new HashSet<(Collider2D, Collider2D)>();
+        static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
         internal static void ResetState()
         {
@@ -267,7 +267,7 @@ namespace UnityEngine
         internal static void Simulate()
         {
             float dt = Time.deltaTime;
-            Dictionary<(Collider2D, Collider2D), bool> touching = new Dictionary<(Collider2D, Collider2D), bool>();
+            HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
             if (dt > 0f)
                 foreach (Rigidbody2D rb in Host.Bodies())
                 {
@@ -280,12 +280,12 @@ namespace UnityEngine
                     MoveBody(rb, new Vector2(0f, rb.velocity.y * dt), touching);
                 }
             List<Collider2D> all = Host.Colliders();
-            Dictionary<(Collider2D, Collider2D), bool> now = new Dictionary<(Collider2D, Collider2D), bool>();
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if ((a.isTrigger || b.isTrigger) && !Related(a, b) && Overlaps(a, b)) now[(a, b)] = true;
+                    if ((a.isTrigger || b.isTrigger) && !Related(a, b) && Overlaps(a, b)) now.Add((a, b));
                 }
             Dispatch(triggers, now, "OnTriggerEnter2D", "OnTriggerStay2D", "OnTriggerExit2D", false);
             triggers = now;
@@ -293,16 +293,16 @@ namespace UnityEngine
             contacts = touching;
         }
 
-        static void Dispatch(Dictionary<(Collider2D, Collider2D), bool> before, Dictionary<(Collider2D, Collider2D), bool> now,
+        static void Dispatch(HashSet<(Collider2D, Collider2D)> before, HashSet<(Collider2D, Collider2D)> now,
             string enter, string stay, string exit, bool collision)
         {
-            foreach (var pair in now.Keys)
+            foreach (var pair in now)
             {
-                if (!before.ContainsKey(pair)) Send(pair.Item1, pair.Item2, enter, collision);
+                if (!before.Contains(pair)) Send(pair.Item1, pair.Item2, enter, collision);
                 else if (stay != null) Send(pair.Item1, pair.Item2, stay, collision);
             }
-            foreach (var pair in before.Keys)
-                if (!now.ContainsKey(pair)) Send(pair.Item1, pair.Item2, exit, collision);
+            foreach (var pair in before)
+                if (!now.Contains(pair)) Send(pair.Item1, pair.Item2, exit, collision);
         }
 
         static void Send(Collider2D a, Collider2D b, string message, bool collision)
@@ -324,7 +324,7 @@ namespace UnityEngine
 
         // Moves a dynamic body along one axis, stopping it at the first solid collider in the way. The
         // body's solid colliders are its own and those of children without a body of their own.
-        static void MoveBody(Rigidbody2D rb, Vector2 delta, Dictionary<(Collider2D, Collider2D), bool> touching)
+        static void MoveBody(Rigidbody2D rb, Vector2 delta, HashSet<(Collider2D, Collider2D)> touching)
         {
             List<Collider2D> mine = Host.Colliders().FindAll(c => !c.isTrigger && c.attachedRigidbody == rb);
             if (mine.Count == 0) { rb.transform.position += (Vector3)delta; return; }
@@ -345,12 +345,12 @@ namespace UnityEngine
                     if (move > 0f && myMax <= otMin + 1e-4f && myMax + move >= otMin - 1e-4f)
                     {
                         move = Mathf.Max(0f, otMin - myMax);
-                        touching[Key(own, other)] = true;
+                        touching.Add((own, other));
                     }
                     else if (move < 0f && myMin >= otMax - 1e-4f && myMin + move <= otMax + 1e-4f)
                     {
                         move = Mathf.Min(0f, otMax - myMin);
-                        touching[Key(own, other)] = true;
+                        touching.Add((own, other));
                     }
                 }
             }
@@ -361,7 +361,5 @@ namespace UnityEngine
                 rb.velocity = new Vector2(delta.y < 0f ? Mathf.MoveTowards(rb.velocity.x, 0f, 0.4f * -rb.velocity.y) : rb.velocity.x, 0f);
             rb.transform.position += (Vector3)(xAxis ? new Vector2(move, 0f) : new Vector2(0f, move));
         }
-
-        static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) { return (a, b); }
     }
 }
