@@ -148,25 +148,18 @@ namespace UnityEngine
             return all;
         }
 
-        internal static List<Collider2D> Colliders()
+        // The live components of type T on active objects.
+        internal static List<T> Active<T>() where T : Component
         {
-            List<Collider2D> all = new List<Collider2D>();
+            List<T> all = new List<T>();
             foreach (GameObject go in live)
                 if (go.activeInHierarchy)
                     foreach (Component c in go.components)
-                        if (c is Collider2D col && !col.destroyed && col.enabled) all.Add(col);
+                        if (c is T t && !t.destroyed) all.Add(t);
             return all;
         }
 
-        internal static List<Rigidbody2D> Bodies()
-        {
-            List<Rigidbody2D> all = new List<Rigidbody2D>();
-            foreach (GameObject go in live)
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components)
-                        if (c is Rigidbody2D rb && !rb.destroyed) all.Add(rb);
-            return all;
-        }
+        internal static List<Collider2D> Colliders() { return Active<Collider2D>().FindAll(c => c.enabled); }
 
         // A component added while the host builds a scene wakes once the scene is built (its fields
         // set, as the engine's loader does); one added during a frame wakes at once.

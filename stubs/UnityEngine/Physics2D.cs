@@ -269,7 +269,7 @@ namespace UnityEngine
             float dt = Time.deltaTime;
             HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
             if (dt > 0f)
-                foreach (Rigidbody2D rb in Host.Bodies())
+                foreach (Rigidbody2D rb in Host.Active<Rigidbody2D>())
                 {
                     if (rb.isKinematic) { rb.transform.position += (Vector3)(rb.velocity * dt); continue; }
                     if ((rb.constraints & RigidbodyConstraints2D.FreezePosition) == RigidbodyConstraints2D.FreezePosition) { rb.velocity = Vector2.zero; continue; }
