@@ -1,5 +1,7 @@
-// Stand-in for the Cinemachine camera plug-in, written for the game scripts in src/. It is not
-// Cinemachine's code: the components only hold what the scripts set; nothing moves the camera.
+/*
+ * Stand-in for the Cinemachine camera plug-in, written for the game scripts in src/. It is not
+ * Cinemachine's code: the components only hold what the scripts set; nothing moves the camera.
+ */
 using UnityEngine;
 
 namespace Cinemachine

@@ -1,6 +1,8 @@
-// Stand-in for the Google Mobile Ads Unity plug-in, written for the game scripts in src/. It is not
-// the plug-in's code and uses no network: an ad loads as soon as it is asked for unless the host
-// withholds loading, and showing an ad only records it and raises the plug-in's events at once.
+/*
+ * Stand-in for the Google Mobile Ads Unity plug-in, written for the game scripts in src/. It is not
+ * the plug-in's code and uses no network: an ad loads as soon as it is asked for unless the host
+ * withholds loading, and showing an ad only records it and raises the plug-in's events at once.
+ */
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine's sprites, renderers, animator, audio and camera, written for the
-// game scripts in src/. It is not Unity's code: only the members the scripts call, plus a few
-// host-side members (marked "host side") that tests use to set up and observe play.
+/*
+ * Stand-in for the Unity engine's sprites, renderers, animator, audio and camera, written for the
+ * game scripts in src/. It is not Unity's code: only the members the scripts call, plus a few
+ * host-side members (marked "host side") that tests use to set up and observe play.
+ */
 using System;
 using System.Collections.Generic;
 

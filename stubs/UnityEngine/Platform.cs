@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine's platform pieces (Debug, inspector attributes, Input, KeyCode,
-// PlayerPrefs, Application, Screen), written from Unity's documented behaviour for the game
-// scripts in src/. This is not Unity's code.
+/*
+ * Stand-in for the Unity engine's platform pieces (Debug, inspector attributes, Input, KeyCode,
+ * PlayerPrefs, Application, Screen), written from Unity's documented behaviour for the game
+ * scripts in src/. This is not Unity's code.
+ */
 using System;
 using System.Collections.Generic;
 using System.Globalization;

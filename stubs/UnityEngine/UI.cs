@@ -1,6 +1,8 @@
-// Stand-in for Unity's RectTransform, the uGUI components and the UI event types, written for the
-// game scripts in src/. It is not Unity's code: only the members the scripts call. Nothing is
-// drawn and no events are raised by the stand-in; tests call the handlers themselves.
+/*
+ * Stand-in for Unity's RectTransform, the uGUI components and the UI event types, written for the
+ * game scripts in src/. It is not Unity's code: only the members the scripts call. Nothing is
+ * drawn and no events are raised by the stand-in; tests call the handlers themselves.
+ */
 namespace UnityEngine
 {
     // A UI transform. No layout is done: anchoredPosition is the x,y of the local position.
