@@ -1,5 +1,5 @@
 /*
- * A platform built on RaycastController that carries passengers. It starts still and rises at 1.5
+ * A platform built on PlatformController that carries passengers. It starts still and rises at 1.5
  * units per second once the player stands on it. It destroys itself on reaching the height of the
  * BonusStageManager object, or at Start if saved progress shows this stage is done. Each frame
  * CalculatePassengerMovement casts rays to build a list of passengers and their pushes. Then
