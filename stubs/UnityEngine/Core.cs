@@ -87,7 +87,8 @@ namespace UnityEngine
             Host.Register(this);
         }
 
-        internal GameObject(string name, bool withTransform)
+        // Instantiate's bare copy: no components yet, and not in the scene until the copy registers it.
+        internal GameObject(string name, bool bare)
         {
             this.name = name;
         }
