@@ -56,11 +56,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Cloner.Clone(original, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Cloner.Clone(original, position);
@@ -85,8 +80,6 @@ namespace UnityEngine
         string tagName = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -94,7 +87,8 @@ namespace UnityEngine
             Host.Register(this);
         }
 
-        internal GameObject(string name, bool withTransform)
+        // Instantiate's bare copy: no components yet, and not in the scene until the copy registers it.
+        internal GameObject(string name, bool bare)
         {
             this.name = name;
         }
@@ -144,8 +138,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(type);
             Attach(c);
             Host.ComponentAdded(c);
@@ -191,19 +184,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in transform.children)
-            {
-                if (!child.gameObject.activeInHierarchy) continue;
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Host.Live())
@@ -239,9 +219,7 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public bool CompareTag(string tag) { return owner.CompareTag(tag); }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -369,17 +347,15 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         Vector3 local;
         Vector3 scale = Vector3.one;
-        Quaternion rot = Quaternion.identity;
 
         public Vector3 localPosition { get { return local; } set { local = value; } }
         public Vector3 localScale { get { return scale; } set { scale = value; } }
-        public Quaternion rotation { get { return rot; } set { rot = value; } }
 
         public Vector3 lossyScale
         {
@@ -419,29 +395,13 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return children[index]; }
 
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
-        }
-
         public void Translate(Vector3 translation) { position += translation; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public bool IsChildOf(Transform other)
         {
             for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
             return false;
         }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 
     public static class Time

@@ -23,7 +23,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -40,14 +39,7 @@ namespace UnityEngine
             }
         }
 
-        internal Vector2 Center
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
-            }
-        }
+        internal Vector2 Center { get { return transform.position; } }
     }
 
     public class BoxCollider2D : Collider2D
@@ -93,8 +85,6 @@ namespace UnityEngine
         FreezeAll = 7
     }
 
-    public enum ForceMode2D { Force, Impulse }
-
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -103,26 +93,21 @@ namespace UnityEngine
         public bool isKinematic;
         public RigidbodyConstraints2D constraints;
 
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-
-        // A force acts over one physics step of 0.02 s; an impulse at once.
-        public void AddForce(Vector2 force, ForceMode2D mode)
+        // A force acts over one physics step of 0.02 s.
+        public void AddForce(Vector2 force)
         {
             if (isKinematic) return;
-            velocity += force / mass * (mode == ForceMode2D.Force ? 0.02f : 1f);
+            velocity += force / mass * 0.02f;
         }
-
-        public Vector2 position { get { return transform.position; } set { transform.position = value; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point, normal;
+        public Vector2 point;
         public float distance;
 
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -130,18 +115,13 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public struct LayerMask
     {
         static string[] names;
         int mask;
-
-        public int value { get { return mask; } set { mask = value; } }
 
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int v) { return new LayerMask { mask = v }; }
@@ -165,8 +145,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(Names, layerName); }
 
-        public static string LayerToName(int layer) { return Names[layer] ?? ""; }
-
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -182,20 +160,14 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector2 gravity = new Vector2(0f, -9.81f);
-        static Dictionary<(Collider2D, Collider2D), bool> triggers = new Dictionary<(Collider2D, Collider2D), bool>();
-        static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        static readonly Vector2 gravity = new Vector2(0f, -9.81f);
+        static HashSet<(Collider2D, Collider2D)> triggers = new HashSet<(Collider2D, Collider2D)>();
+        static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
         internal static void ResetState()
         {
             triggers.Clear();
             contacts.Clear();
-            gravity = new Vector2(0f, -9.81f);
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
-        {
-            return Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers);
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
@@ -214,25 +186,24 @@ namespace UnityEngine
             foreach (Collider2D c in Host.Colliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (!RayHits(c, origin, dir, out float d, out Vector2 normal) || d > bestDist) continue;
+                if (!RayHits(c, origin, dir, out float d) || d > bestDist) continue;
                 if (best.collider != null && d == bestDist) continue;
                 bestDist = d;
-                best = new RaycastHit2D { collider = c, distance = d, point = origin + dir * d, normal = normal };
+                best = new RaycastHit2D { collider = c, distance = d, point = origin + dir * d };
             }
             return best;
         }
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
         {
             foreach (Collider2D c in Host.Colliders())
                 if ((layerMask & (1 << c.gameObject.layer)) != 0 && CircleOverlaps(c, point, radius)) return c;
             return null;
         }
 
-        static bool RayHits(Collider2D c, Vector2 o, Vector2 dir, out float dist, out Vector2 normal)
+        static bool RayHits(Collider2D c, Vector2 o, Vector2 dir, out float dist)
         {
             dist = 0f;
-            normal = -dir;
             if (c is CircleCollider2D circle)
             {
                 Vector2 toCenter = circle.Center - o;
@@ -242,13 +213,11 @@ namespace UnityEngine
                 float miss = toCenter.sqrMagnitude - along * along;
                 if (along < 0 || miss > r * r) return false;
                 dist = along - Mathf.Sqrt(r * r - miss);
-                normal = (o + dir * dist - circle.Center).normalized;
                 return true;
             }
             Bounds b = c.bounds;
             if (o.x >= b.min.x && o.x <= b.max.x && o.y >= b.min.y && o.y <= b.max.y) return true;
             float tMin = 0f, tMax = float.MaxValue;
-            Vector2 n = Vector2.zero;
             for (int axis = 0; axis < 2; axis++)
             {
                 float oa = axis == 0 ? o.x : o.y, da = axis == 0 ? dir.x : dir.y;
@@ -260,16 +229,11 @@ namespace UnityEngine
                 }
                 float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
                 float near = Mathf.Min(t1, t2), far = Mathf.Max(t1, t2);
-                if (near > tMin)
-                {
-                    tMin = near;
-                    n = axis == 0 ? new Vector2(-Mathf.Sign(da), 0f) : new Vector2(0f, -Mathf.Sign(da));
-                }
+                tMin = Mathf.Max(tMin, near);
                 tMax = Mathf.Min(tMax, far);
                 if (tMin > tMax) return false;
             }
             dist = tMin;
-            normal = n;
             return true;
         }
 
@@ -303,9 +267,9 @@ namespace UnityEngine
         internal static void Simulate()
         {
             float dt = Time.deltaTime;
-            Dictionary<(Collider2D, Collider2D), bool> touching = new Dictionary<(Collider2D, Collider2D), bool>();
+            HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
             if (dt > 0f)
-                foreach (Rigidbody2D rb in Host.Bodies())
+                foreach (Rigidbody2D rb in Host.Active<Rigidbody2D>())
                 {
                     if (rb.isKinematic) { rb.transform.position += (Vector3)(rb.velocity * dt); continue; }
                     if ((rb.constraints & RigidbodyConstraints2D.FreezePosition) == RigidbodyConstraints2D.FreezePosition) { rb.velocity = Vector2.zero; continue; }
@@ -316,12 +280,12 @@ namespace UnityEngine
                     MoveBody(rb, new Vector2(0f, rb.velocity.y * dt), touching);
                 }
             List<Collider2D> all = Host.Colliders();
-            Dictionary<(Collider2D, Collider2D), bool> now = new Dictionary<(Collider2D, Collider2D), bool>();
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if ((a.isTrigger || b.isTrigger) && !Related(a, b) && Overlaps(a, b)) now[(a, b)] = true;
+                    if ((a.isTrigger || b.isTrigger) && !Related(a, b) && Overlaps(a, b)) now.Add((a, b));
                 }
             Dispatch(triggers, now, "OnTriggerEnter2D", "OnTriggerStay2D", "OnTriggerExit2D", false);
             triggers = now;
@@ -329,16 +293,16 @@ namespace UnityEngine
             contacts = touching;
         }
 
-        static void Dispatch(Dictionary<(Collider2D, Collider2D), bool> before, Dictionary<(Collider2D, Collider2D), bool> now,
+        static void Dispatch(HashSet<(Collider2D, Collider2D)> before, HashSet<(Collider2D, Collider2D)> now,
             string enter, string stay, string exit, bool collision)
         {
-            foreach (var pair in now.Keys)
+            foreach (var pair in now)
             {
-                if (!before.ContainsKey(pair)) Send(pair.Item1, pair.Item2, enter, collision);
+                if (!before.Contains(pair)) Send(pair.Item1, pair.Item2, enter, collision);
                 else if (stay != null) Send(pair.Item1, pair.Item2, stay, collision);
             }
-            foreach (var pair in before.Keys)
-                if (!now.ContainsKey(pair)) Send(pair.Item1, pair.Item2, exit, collision);
+            foreach (var pair in before)
+                if (!now.Contains(pair)) Send(pair.Item1, pair.Item2, exit, collision);
         }
 
         static void Send(Collider2D a, Collider2D b, string message, bool collision)
@@ -352,7 +316,7 @@ namespace UnityEngine
         static void SendTo(Collider2D own, Collider2D other, string message, bool collision)
         {
             if (own.gameObject == null || own.gameObject.destroyed) return;
-            object arg = collision ? (object)new Collision2D { collider = other, otherCollider = own } : other;
+            object arg = collision ? (object)new Collision2D { collider = other } : other;
             Rigidbody2D rb = own.attachedRigidbody;
             Host.SendToObject(own.gameObject, message, arg);
             if (rb != null && rb.gameObject != own.gameObject && !rb.gameObject.destroyed) Host.SendToObject(rb.gameObject, message, arg);
@@ -360,7 +324,7 @@ namespace UnityEngine
 
         // Moves a dynamic body along one axis, stopping it at the first solid collider in the way. The
         // body's solid colliders are its own and those of children without a body of their own.
-        static void MoveBody(Rigidbody2D rb, Vector2 delta, Dictionary<(Collider2D, Collider2D), bool> touching)
+        static void MoveBody(Rigidbody2D rb, Vector2 delta, HashSet<(Collider2D, Collider2D)> touching)
         {
             List<Collider2D> mine = Host.Colliders().FindAll(c => !c.isTrigger && c.attachedRigidbody == rb);
             if (mine.Count == 0) { rb.transform.position += (Vector3)delta; return; }
@@ -381,12 +345,12 @@ namespace UnityEngine
                     if (move > 0f && myMax <= otMin + 1e-4f && myMax + move >= otMin - 1e-4f)
                     {
                         move = Mathf.Max(0f, otMin - myMax);
-                        touching[Key(own, other)] = true;
+                        touching.Add((own, other));
                     }
                     else if (move < 0f && myMin >= otMax - 1e-4f && myMin + move <= otMax + 1e-4f)
                     {
                         move = Mathf.Min(0f, otMax - myMin);
-                        touching[Key(own, other)] = true;
+                        touching.Add((own, other));
                     }
                 }
             }
@@ -397,7 +361,5 @@ namespace UnityEngine
                 rb.velocity = new Vector2(delta.y < 0f ? Mathf.MoveTowards(rb.velocity.x, 0f, 0.4f * -rb.velocity.y) : rb.velocity.x, 0f);
             rb.transform.position += (Vector3)(xAxis ? new Vector2(move, 0f) : new Vector2(0f, move));
         }
-
-        static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) { return (a, b); }
     }
 }

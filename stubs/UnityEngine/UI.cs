@@ -1,6 +1,8 @@
-// Stand-in for Unity's RectTransform, the uGUI components and the UI event types, written for the
-// game scripts in src/. It is not Unity's code: only the members the scripts call. Nothing is
-// drawn and no events are raised by the stand-in; tests call the handlers themselves.
+/*
+ * Stand-in for Unity's RectTransform, the uGUI components and the UI event types, written for the
+ * game scripts in src/. It is not Unity's code: only the members the scripts call. Nothing is
+ * drawn and no events are raised by the stand-in; tests call the handlers themselves.
+ */
 namespace UnityEngine
 {
     // A UI transform. No layout is done: anchoredPosition is the x,y of the local position.
@@ -17,13 +19,11 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        // A null camera (also `new Camera()`, which is not on a GameObject) means an overlay canvas,
-        // where world and screen coordinates are the same.
+        // The game passes `new Camera()`, which is not on a GameObject and so counts as none: an
+        // overlay canvas, where world and screen coordinates are the same.
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
         {
-            if (cam == null) return new Vector2(worldPoint.x, worldPoint.y);
-            Vector3 s = cam.WorldToScreenPoint(worldPoint);
-            return new Vector2(s.x, s.y);
+            return new Vector2(worldPoint.x, worldPoint.y);
         }
     }
 }
@@ -47,10 +47,7 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
-        public Sprite selectedSprite;
-        public Sprite disabledSprite;
     }
 
     public class Selectable : MonoBehaviour
@@ -65,41 +62,18 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float minValue = 0f;
-        public float maxValue = 1f;
-        float current;
-
-        // Kept within [minValue, maxValue], as in Unity.
-        public float value
-        {
-            get { return current; }
-            set { current = value < minValue ? minValue : value > maxValue ? maxValue : value; }
-        }
+        public float value;
     }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
-
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position;
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public PointerEventData() : base(null) { } // host side convenience
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
 }
