@@ -56,8 +56,6 @@ public class BossTests : GameTest
         return script;
     }
 
-    static Vector3 At(Component c) { return c.transform.position; }
-
     static Vector3 At(GameObject go) { return go.transform.position; }
 
     static void Lock(float x)

@@ -28,8 +28,6 @@ public class DeviceTests : GameTest
 
     static string Shown(Component c) { return c.GetComponent<SpriteRenderer>().sprite.name; }
 
-    static Vector3 At(Component c) { return c.transform.position; }
-
     static Vector3 HeroAt { get { return Hero.transform.position; } }
 
     // A stone wheel on the Ground layer, with the "Wheel" trigger on its top as child 0.

@@ -9,8 +9,6 @@ public class EnemyTests : GameTest
         return Prefabs.Enemy(typeof(T), x, y, solid).GetComponent<T>();
     }
 
-    static Vector3 At(Component c) { return c.transform.position; }
-
     // A club swing as Fred's animator plays it: the hit box is on while in the FredHit state.
     static void Club()
     {

@@ -46,6 +46,8 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Hero { get { return GameObject.FindGameObjectWithTag("Player"); } }
 
+    protected static Vector3 At(Component c) { return c.transform.position; }
+
     // Holds a key for the given time, then lets it go.
     protected static void Hold(KeyCode key, float seconds)
     {
