@@ -223,13 +223,15 @@ public class EnemyTests : GameTest
     [Fact]
     public void JumpingSnakeJumpsAtTheHero()
     {
-        Level();
-        JumpingSnake snake = Enemy<JumpingSnake>(2f, 0.25f, true);
+        Level(1f);
+        JumpingSnake snake = Enemy<JumpingSnake>(3f, 0.25f, true);
         Host.RunSeconds(0.3f);
-        Assert.True(At(snake).y > 0.5f && At(snake).x < 1.8f);
+        Assert.True(At(snake).y > 0.5f && At(snake).x < 2.8f);
         Host.RunSeconds(0.6f);
-        Assert.True(At(snake).x < 1.5f);
+        Assert.True(At(snake).x < 2.5f);
         Assert.True(Host.RunUntil(() => At(snake).y > 0.5f, 0.5f));
+        // Its body stops at Fred's box, where its hurt box of the same size touches him.
+        Assert.True(Host.RunUntil(() => PlayerManager.heartCount == 2, 2f));
     }
 
     [Fact]
@@ -252,12 +254,13 @@ public class EnemyTests : GameTest
     [Fact]
     public void PogoMonkeyBouncesAtTheHero()
     {
-        Level();
-        PogoMonkey monkey = Enemy<PogoMonkey>(2f, 0.25f, true);
+        Level(1f);
+        PogoMonkey monkey = Enemy<PogoMonkey>(3f, 0.25f, true);
         Host.RunSeconds(0.3f);
-        Assert.True(At(monkey).y > 0.5f && At(monkey).x < 2f);
+        Assert.True(At(monkey).y > 0.5f && At(monkey).x < 3f);
         Assert.True(Host.RunUntil(() => At(monkey).y < 0.26f, 1f));
         Assert.True(Host.RunUntil(() => At(monkey).y > 0.5f, 0.3f));
+        Assert.True(Host.RunUntil(() => PlayerManager.heartCount == 2, 5f));
     }
 
     [Fact]

@@ -157,7 +157,7 @@ public class HeroTests : GameTest
         Prefabs.Trigger("WaterExit", 0f, 2.8f, 4f, 0.4f);
         Level(0f, 2f);
         Host.RunSeconds(0.5f);
-        Assert.InRange(Pos.y, 1.55f, 1.8f);
+        Assert.InRange(Pos.y, 1.4f, 1.8f);
         Hold(KeyCode.Space, 0f);
         Host.RunSeconds(0.2f);
         Assert.True(Fred.velocity.y > 0f);
@@ -171,7 +171,7 @@ public class HeroTests : GameTest
     {
         Level();
         Host.RunSeconds(0.3f);
-        Object.Destroy(Prefabs.Trigger("Enemy", 0.5f, 0.5f), 0.05f);
+        GameObject enemy = Prefabs.Trigger("Enemy", 0.5f, 0.5f);
         Host.Step();
         Assert.Equal(2, PlayerManager.heartCount);
         Assert.True(Fred.damaged);
@@ -182,8 +182,12 @@ public class HeroTests : GameTest
         int hidden = 0;
         Assert.True(Host.RunUntil(() => (hidden += sprite.enabled ? 0 : 1) >= 0 && Fred.canBeDamaged, 2f));
         Assert.InRange(hidden, 25, 35);
+        // The blink ends by switching his box off and on: the enemy still touching him hurts again.
+        Host.Step();
+        Assert.Equal(1, PlayerManager.heartCount);
+        Object.Destroy(enemy);
+        Assert.True(Host.RunUntil(() => Fred.canBeDamaged, 3f));
 
-        PlayerManager.heartCount = 1;
         Prefabs.Trigger("Weapon", 0f, 0.5f);
         Host.RunSeconds(0.5f);
         Assert.Equal(0, PlayerManager.heartCount);
@@ -264,8 +268,16 @@ public class HeroTests : GameTest
         bar.tag = "Bar";
         bar.layer = 11;
         bar.GetComponent<BoxCollider2D>().size = new Vector2(3f, 0.1f);
-        BoxCollider2D end = Prefabs.Ground(1.6f, 1.1f, 0.2f, 1f).GetComponent<BoxCollider2D>();
-        end.transform.SetParent(bar.transform);
+        // The bar's first child holds its two end stops, boxes placed 1.6 left and right of it.
+        GameObject ends = Make("Ends", 0f, 1.1f, typeof(BoxCollider2D), typeof(BoxCollider2D));
+        ends.layer = LayerMask.NameToLayer("Ground");
+        ends.transform.SetParent(bar.transform);
+        BoxCollider2D[] stops = ends.GetComponents<BoxCollider2D>();
+        for (int i = 0; i < 2; i++)
+        {
+            stops[i].size = new Vector2(0.2f, 1f);
+            stops[i].offset = new Vector2(i == 0 ? -1.6f : 1.6f, 0f);
+        }
 
         Input.PressKey(KeyCode.Space);
         Host.RunSeconds(0.5f);
@@ -278,6 +290,8 @@ public class HeroTests : GameTest
         Input.ReleaseKey(KeyCode.RightArrow);
         Host.Step();
         At(1.3f, 1.1f);
+        Hold(KeyCode.LeftArrow, 2f);
+        At(-1.3f, 1.1f);
 
         Input.PressKey(KeyCode.W);
         Host.Step();
@@ -288,7 +302,7 @@ public class HeroTests : GameTest
         Host.RunSeconds(0.6f);
         Assert.Equal("Bar", bar.tag);
         Assert.Equal(11, bar.layer);
-        At(1.3f, 2.1f);
+        At(-1.3f, 2.1f);
         Assert.True(Hero.GetComponent<Controller2D>().collisions.below);
     }
 

@@ -332,7 +332,8 @@ public class StageTests : GameTest
         Assert.Equal(-5f, tile.transform.position.x, 1);
         Assert.True(Host.RunUntil(() => tile == null, 1.7f));
         Transform next = GameObject.Find("Background").transform;
-        Assert.Equal(new Vector3(-5f * 16f / 9f - 2f, -5f, 0f), next.position);
+        // The tile left at the screen's left edge less its width; the next one comes right after it.
+        Assert.Equal(new Vector3(-5f * 16f / 9f, 0f, 0f), next.position);
         Object.Destroy(GameObject.Find("SoundManager"));
         Host.Step(2);
         float x = next.position.x;
@@ -350,10 +351,12 @@ public class StageTests : GameTest
         Assert.False(bird.enabled);
     }
 
+    // A background tile 4 by 10 whose sprite's pivot is its bottom-left corner.
     static ScrollingBg Tile()
     {
         ScrollingBg tile = Put<ScrollingBg>("Tile", 0f, 0f, typeof(BoxCollider2D));
         tile.GetComponent<BoxCollider2D>().size = new Vector2(4f, 10f);
+        tile.GetComponent<BoxCollider2D>().offset = new Vector2(2f, 5f);
         return tile;
     }
 }

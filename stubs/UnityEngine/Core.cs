@@ -236,6 +236,7 @@ namespace UnityEngine
                 enabledState = value;
                 if (awoken && owner != null && owner.activeInHierarchy)
                     Host.Send(this, value ? "OnEnable" : "OnDisable");
+                if (!value && this is Collider2D collider) Physics2D.EndContacts(collider);
             }
         }
 

@@ -1,8 +1,8 @@
 /*
  * Stand-in for the Unity engine's player loop and scene loading (not Unity's code). The host (a test
  * or the example) registers a builder for each scene name, loads a scene and steps frames; each frame
- * runs pending Awakes and Starts, physics, Update, coroutines, LateUpdate, then destroys and a
- * requested scene load. Also the copy that Object.Instantiate makes.
+ * runs pending Awakes and Starts, physics, Update, coroutines, the Starts of what those made,
+ * LateUpdate, then destroys and a requested scene load. Also the copy that Object.Instantiate makes.
  */
 using System;
 using System.Collections;
@@ -99,20 +99,32 @@ namespace UnityEngine
             Time.unscaledTime += Time.fixedDeltaTime;
             Input.BeginFrame();
             FlushAwake();
-            foreach (Behaviour b in Behaviours())
-                if (!b.started && b.awoken && b.isActiveAndEnabled)
-                {
-                    b.started = true;
-                    object r = Invoke(b, "Start", null);
-                    if (r is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
-                }
+            StartPending();
             Physics2D.Simulate();
             foreach (Behaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Invoke(b, "Update", null);
             foreach (Behaviour b in Behaviours()) if (b is MonoBehaviour mb) mb.StepCoroutines();
+            StartPending();
             foreach (Behaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Invoke(b, "LateUpdate", null);
             RunDestroys();
             if (requestedScene != null) DoSceneLoad();
             inFrame = false;
+        }
+
+        // Starts the behaviours not yet started, and those that their Starts make, within the frame.
+        static void StartPending()
+        {
+            bool any = true;
+            while (any)
+            {
+                any = false;
+                foreach (Behaviour b in Behaviours())
+                    if (!b.started && b.awoken && b.isActiveAndEnabled)
+                    {
+                        b.started = any = true;
+                        object r = Invoke(b, "Start", null);
+                        if (r is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
+                    }
+            }
         }
 
         static void DoSceneLoad()

@@ -23,6 +23,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
+        public Vector2 offset;
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -39,7 +40,14 @@ namespace UnityEngine
             }
         }
 
-        internal Vector2 Center { get { return transform.position; } }
+        internal Vector2 Center
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
+            }
+        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -160,6 +168,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
+        const float ContactOffset = 0.01f;
         static readonly Vector2 gravity = new Vector2(0f, -9.81f);
         static HashSet<(Collider2D, Collider2D)> triggers = new HashSet<(Collider2D, Collider2D)>();
         static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
@@ -249,12 +258,14 @@ namespace UnityEngine
             return (new Vector2(cx, cy) - p).sqrMagnitude < r * r;
         }
 
+        // Shapes touch within the default contact offset of each other.
         static bool Overlaps(Collider2D a, Collider2D b)
         {
-            if (a is CircleCollider2D ca) return CircleOverlaps(b, ca.Center, ca.WorldRadius);
-            if (b is CircleCollider2D cb) return CircleOverlaps(a, cb.Center, cb.WorldRadius);
+            if (a is CircleCollider2D ca) return CircleOverlaps(b, ca.Center, ca.WorldRadius + ContactOffset);
+            if (b is CircleCollider2D cb) return CircleOverlaps(a, cb.Center, cb.WorldRadius + ContactOffset);
             Bounds x = a.bounds, y = b.bounds;
-            return x.min.x < y.max.x && y.min.x < x.max.x && x.min.y < y.max.y && y.min.y < x.max.y;
+            return x.min.x < y.max.x + ContactOffset && y.min.x < x.max.x + ContactOffset
+                && x.min.y < y.max.y + ContactOffset && y.min.y < x.max.y + ContactOffset;
         }
 
         static bool Related(Collider2D a, Collider2D b)
@@ -291,6 +302,20 @@ namespace UnityEngine
             triggers = now;
             Dispatch(contacts, touching, "OnCollisionEnter2D", null, "OnCollisionExit2D", true);
             contacts = touching;
+        }
+
+        // A collider switched off ends its contacts at once, with the exit messages; switched on, it
+        // enters what it touches at the next step.
+        internal static void EndContacts(Collider2D c)
+        {
+            End(triggers, c, "OnTriggerExit2D", false);
+            End(contacts, c, "OnCollisionExit2D", true);
+        }
+
+        static void End(HashSet<(Collider2D, Collider2D)> pairs, Collider2D c, string exit, bool collision)
+        {
+            foreach (var pair in new List<(Collider2D, Collider2D)>(pairs))
+                if ((pair.Item1 == c || pair.Item2 == c) && pairs.Remove(pair)) Send(pair.Item1, pair.Item2, exit, collision);
         }
 
         static void Dispatch(HashSet<(Collider2D, Collider2D)> before, HashSet<(Collider2D, Collider2D)> now,
