@@ -47,6 +47,14 @@ public static class Prefabs
         return cam;
     }
 
+    // The level's virtual camera "CMvcam1", following the given target (the PlayerManager).
+    public static CinemachineVirtualCamera VirtualCamera(Transform follow)
+    {
+        CinemachineVirtualCamera vcam = new GameObject("CMvcam1").AddComponent<CinemachineVirtualCamera>();
+        vcam.Follow = follow;
+        return vcam;
+    }
+
     // The parts both heroes share: body collider, controller against Ground, sprite, animator, sound.
     static GameObject Hero(string name, string sprite)
     {

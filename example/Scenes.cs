@@ -19,6 +19,7 @@ public static class Scenes
         Prefabs.Ground(4.5f, 0.55f, 1f, 1.1f);
         Prefabs.Trigger("Jumper", 8f, 0.3f, 0.6f, 0.6f);
         PlayerManager manager = Prefabs.PlayerManager(0f, 0.5f);
+        Prefabs.VirtualCamera(manager.transform);
         GameObject fade = manager.fadeScreen;
 
         Prefabs.Enemy(typeof(Furby), 12f, 0.25f, true);

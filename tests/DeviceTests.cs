@@ -206,6 +206,7 @@ public class DeviceTests : GameTest
         Assert.InRange(Time.time - entered, 37.4f, 37.6f);
         Assert.True(Camera.main.GetComponent<CinemachineBrain>().enabled);
         Host.RunSeconds(0.4f);
+        Assert.Equal(new Vector3(HeroAt.x, HeroAt.y, -10f), At(Camera.main));
         Assert.True(music.enabled);
         Assert.False(own.enabled || room.screenFade.activeSelf);
         Assert.InRange(Controller2D.starCount, 108, 110); // one every 0.3 s and a frame

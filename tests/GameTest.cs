@@ -30,13 +30,14 @@ public abstract class GameTest : IDisposable
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 
-    // A level as PlayerManager runs it: a camera, the manager on ground 10 wide (top at y 0) and a save
-    // with 3 lives; Fred is spawned on the first frame.
+    // A level as PlayerManager runs it: a camera, the manager on ground 10 wide (top at y 0) with
+    // "CMvcam1" following it, and a save with 3 lives; Fred is spawned on the first frame.
     protected static PlayerManager Level(float x = 0f, float y = 0.5f)
     {
         Prefabs.MainCamera();
         Prefabs.Ground(0f, -0.5f, 10f, 1f);
         PlayerManager manager = Prefabs.PlayerManager(x, y);
+        Prefabs.VirtualCamera(manager.transform);
         Directory.CreateDirectory(Application.persistentDataPath);
         SaveManager save = manager.GetComponent<SaveManager>();
         save.NewGame();

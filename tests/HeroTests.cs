@@ -249,11 +249,21 @@ public class HeroTests : GameTest
         Assert.True(Host.RunUntil(() => rock == null || (x = rock.transform.position.x) < 0f, 1.5f));
         Assert.InRange(x, 8.5f, 9.2f);
 
-        Prefabs.Trigger("Enemy", 3f, 0.5f);
+        GameObject enemy = Prefabs.Trigger("Enemy", 3f, 0.5f);
         Hold(KeyCode.Z, 0f);
         rock = GameObject.FindGameObjectWithTag("Projectile");
         Assert.True(Host.RunUntil(() => rock == null || (x = rock.transform.position.x) < 0f, 1f));
         Assert.InRange(x, 2f, 3f);
+
+        // Past the first screen the camera has followed him, so the shot flies on to its edge.
+        Object.Destroy(enemy);
+        Prefabs.Ground(20f, -0.5f, 30f, 1f);
+        Hold(KeyCode.RightArrow, 6f);
+        Assert.InRange(Pos.x, 15f, 16f);
+        Hold(KeyCode.Z, 0f);
+        rock = GameObject.FindGameObjectWithTag("Projectile");
+        Assert.True(Host.RunUntil(() => rock == null || (x = rock.transform.position.x) < 0f, 1.5f));
+        Assert.InRange(x - Pos.x, 8.5f, 9.2f);
     }
 
     [Fact]
