@@ -17,9 +17,9 @@ public class Controller2D : RaycastController
     public CollisionInfo collisions;
 
     /// <summary>
-    /// Fred's ledge: holdPos pins him with his hands on the ledge's top and his side against the
-    /// wall, climbPos stands him on top just past the edge. isHandle marks a BirdPlatform, which
-    /// he may hang from but not climb.
+    /// Fred's ledge: holdPos pins him with his hands on the ledge's top and his side just inside
+    /// the wall (grabGap inside a handle), climbPos stands him on top just past the edge. isHandle
+    /// marks a BirdPlatform, which he may hang from but not climb.
     /// </summary>
     [HideInInspector] public bool canHang;
     [HideInInspector] public Vector3 holdPos;
@@ -46,7 +46,8 @@ public class Controller2D : RaycastController
     /// <summary>
     /// A ledge can be grabbed when its top is between Fred's middle and ledgeReach above his head,
     /// and its wall is within grabGap of his side. While he holds it, the top is handDepth below
-    /// the top of his collider, so his collider still crosses the line just above the ledge.
+    /// the top of his collider, so his collider still crosses the line just above the ledge, and
+    /// his side is half a skin into a wall or grabGap into a handle.
     /// </summary>
     const float ledgeReach = .1f;
     const float grabGap = .05f;
@@ -245,9 +246,13 @@ public class Controller2D : RaycastController
 
             canHang = true;
             isHandle = top.collider.GetComponent<BirdPlatform>() != null;
-            // Held half a skin into the wall, so a BirdPlatform's ray along its top, which spans
-            // exactly its width, still meets his collider on either side.
-            holdPos = new Vector3(wallX + skinWidth * 0.5f * directionX - (side - position.x), ledgeY + handDepth - (bounds.max.y - position.y), position.z);
+            // Held half a skin into a wall, so his rays, a skin inside his collider, start outside
+            // it and meet it when he lets go. A BirdPlatform finds its rider with a ray along its
+            // top that spans exactly its width, cast after it moves (1 unit/s: 0.017 a frame at
+            // 60 fps, 0.033 at 30), so a handle is held grabGap over its edge and the ray still
+            // meets him the frame after it turns away from him.
+            float depth = isHandle ? grabGap : skinWidth * 0.5f;
+            holdPos = new Vector3(wallX + depth * directionX - (side - position.x), ledgeY + handDepth - (bounds.max.y - position.y), position.z);
             climbPos = new Vector3(wallX + skinWidth * directionX - (back - position.x), ledgeY + (position.y - bounds.min.y), position.z);
             return;
         }

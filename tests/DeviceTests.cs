@@ -360,6 +360,17 @@ public class DeviceTests : GameTest
         Assert.Equal(-2f, At(patrol).x, 4);
         Assert.True(Host.RunUntil(() => patrol.GetComponent<SpriteRenderer>().flipX, 3f));
         Assert.Equal(-4f, At(patrol).x, 4);
+
+        // Fred grabs its right side as it turns back at -2 and is carried away with it.
+        Assert.True(Host.RunUntil(() => !patrol.GetComponent<SpriteRenderer>().flipX, 3f));
+        Hero.transform.position = new Vector3(-1.29f, 3.78f);
+        Input.PressKey(KeyCode.Space);
+        Host.Step();
+        Assert.True(Fred.hanging);
+        float gap = HeroAt.x - At(patrol).x;
+        Host.RunSeconds(0.5f);
+        Assert.Equal(patrol.transform, Hero.transform.parent);
+        Assert.Equal(gap, HeroAt.x - At(patrol).x, 4);
         Assert.Empty(Host.errors);
     }
 }
