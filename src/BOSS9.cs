@@ -115,7 +115,7 @@ public class Boss9 : MonoBehaviour
                 }
             }
 
-            if(lavaPlatform.transform.position.y <= lavaPlatformStartPosY)
+            if(lavaPlatform.transform.position.y < lavaPlatformStartPosY)
             {
                 lavaPlatform.SetActive(false);
             }
@@ -271,7 +271,7 @@ public class Boss9 : MonoBehaviour
     {
         while (duration > 0f)
         {
-            duration -= Time.deltaTime;
+            duration -= blinkTime;
 
             rend.enabled = !rend.enabled;
             yield return new WaitForSeconds(blinkTime);

@@ -224,7 +224,7 @@ public class BabyDragon : MonoBehaviour
     {
         while (duration > 0f)
         {
-            duration -= Time.deltaTime;
+            duration -= blinkTime;
             rend.enabled = !rend.enabled;
             yield return new WaitForSeconds(blinkTime);
         }

@@ -52,8 +52,8 @@ public class Bar : MonoBehaviour
 
         if (Barney.climbing != true && Barney.hanging != true)
         {
-            // groundDelay starts Delay only once per release. It is cleared whenever Barney hangs
-            // or climbs again, so the next release starts a fresh delay.
+            // groundDelay starts Delay only once per release. Hanging or climbing again stops the
+            // running delay and clears it, so the next release starts a fresh delay.
             if (!groundDelay)
             {
                 StartCoroutine("Delay");
@@ -62,6 +62,7 @@ public class Bar : MonoBehaviour
         }
         else
         {
+            StopCoroutine("Delay");
             groundDelay = false;
         }
 

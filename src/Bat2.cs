@@ -37,7 +37,7 @@ public class Bat2 : MonoBehaviour
             Destroy(this.gameObject, 3f);
         }          
 
-        if (transform.position == upPos)
+        if (transform.position == upPos && player != null)
         {
             normalizeDir = (player.transform.position - transform.position).normalized;
             moveUp = false;

@@ -168,7 +168,7 @@ public class BirdController : MonoBehaviour
     {
         while (duration > 0f)
         {
-            duration -= Time.deltaTime;
+            duration -= blinkTime;
 
             rend.enabled = !rend.enabled;
             childRend.enabled = !childRend.enabled;

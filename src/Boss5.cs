@@ -24,6 +24,7 @@ public class Boss5 : MonoBehaviour
 	public bool deathJump;
 	[SerializeField] private GameObject jewel;
 	private bool damaged;
+	private Coroutine blinks;
 	public AudioSource themeSource;
 	public AudioSource clipSource;
 	public AudioClip damagedClip;
@@ -93,7 +94,8 @@ public class Boss5 : MonoBehaviour
 			GetComponent<Animator>().enabled = false;
 			GetComponent<SpriteRenderer>().sprite = spr;
 			GetComponent<Rigidbody2D>().isKinematic = false;
-			StopCoroutine("DoBlinks");
+			if (blinks != null)
+				StopCoroutine(blinks);
 			spriteRenderer.enabled = true;
 
 			if (!deathJump)
@@ -246,7 +248,7 @@ public class Boss5 : MonoBehaviour
 			{
 				move[i] = false;
 			}
-			StartCoroutine(DoBlinks(1, 0.03f));
+			blinks = StartCoroutine(DoBlinks(1, 0.03f));
 
 			GameObject hit = Instantiate(hitEffect, transform.position, Quaternion.identity);
 			Destroy(hit, 0.3f);
@@ -267,7 +269,7 @@ public class Boss5 : MonoBehaviour
 	{
 		while (duration > 0f)
 		{
-			duration -= Time.deltaTime;
+			duration -= blinkTime;
 			spriteRenderer.enabled = !spriteRenderer.enabled;
 			yield return new WaitForSeconds(blinkTime);
 		}

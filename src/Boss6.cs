@@ -58,7 +58,8 @@ public class Boss6 : MonoBehaviour
 		}
 
 		anim.SetBool("damaged", damaged);
-		GetComponent<BoxCollider2D>().enabled = !damaged;
+		if (damaged)
+			GetComponent<BoxCollider2D>().enabled = false;
 
 		if (LockCamera.startFight)
 		{
@@ -272,13 +273,15 @@ public class Boss6 : MonoBehaviour
 	{
 		while (duration > 0f)
 		{
-			duration -= Time.deltaTime;
+			duration -= blinkSpeed;
 			spriteRenderer.enabled = !spriteRenderer.enabled;
 			yield return new WaitForSeconds(blinkSpeed);
 		}
 		spriteRenderer.enabled = true;
 		damaged = false;
-		if (isCreated)
+		GetComponent<BoxCollider2D>().enabled = true;
+		// The rapid attack at midPos keeps isCreated until it is done, so it is not started twice.
+		if (isCreated && transform.position.y != midPos.transform.position.y)
 		{
 			isCreated = false;
 		}

@@ -88,7 +88,7 @@ public class Detonator1 : MonoBehaviour
     // hit to stone detoonator ,make wheel rolling with delay
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.gameObject.tag == "Hit")
+        if (other.gameObject.tag == "Hit" && !wheelRolling)
         {
             GetComponent<SpriteRenderer>().sprite = detonated;
             holder.GetComponent<Rigidbody2D>().isKinematic = false;

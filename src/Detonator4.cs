@@ -78,7 +78,7 @@ public class Detonator4 : MonoBehaviour
             Barney.moveSpeed = 0.1f;
         }
 
-        if (GameObject.FindGameObjectWithTag("Player").GetComponent<BoxCollider2D>().bounds.min.x > transform.GetChild(0).GetComponent<BoxCollider2D>().bounds.max.x - 0.1f && wheelRolling == true)
+        if (GameObject.FindGameObjectWithTag("Player") != null && GameObject.FindGameObjectWithTag("Player").GetComponent<BoxCollider2D>().bounds.min.x > transform.GetChild(0).GetComponent<BoxCollider2D>().bounds.max.x - 0.1f && wheelRolling == true)
         {
             transform.GetChild(0).GetComponent<BoxCollider2D>().enabled = false;
             Fred.onWheel = false;

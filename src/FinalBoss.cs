@@ -248,7 +248,7 @@ public class FinalBoss : MonoBehaviour
     {
         while (duration > 0f)
         {
-            duration -= Time.deltaTime;
+            duration -= blinkTime;
 
             rend.enabled = !rend.enabled;
             yield return new WaitForSeconds(blinkTime);

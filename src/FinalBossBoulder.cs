@@ -21,6 +21,7 @@ public class FinalBossBoulder : MonoBehaviour
         if(collision.gameObject.tag == "Weapon")
         {
             GetComponent<SpriteRenderer>().enabled = false;
+            GetComponent<Collider2D>().enabled = false;
             Rigidbody2D leftFlame = Instantiate(flame, transform.position, Quaternion.identity);
             leftFlame.AddForce(new Vector2(-70, 350));
             Destroy(leftFlame.gameObject, 3);

@@ -46,7 +46,7 @@ public class Frog : MonoBehaviour
     {
         if (collision.gameObject.tag == "Ground")
         {
-            if (col.bounds.min.y + 0.02f > collision.gameObject.GetComponent<BoxCollider2D>().bounds.max.y)
+            if (collision.otherCollider.bounds.min.y + 0.02f > collision.gameObject.GetComponent<BoxCollider2D>().bounds.max.y)
             {
                 grounded = true;
 

@@ -44,7 +44,7 @@ public class Gargoyle : MonoBehaviour
         //check for radius and mask
         playerFound = Physics2D.OverlapCircle(transform.position, 4f, LayerMask.GetMask("Player"));
 
-        if (!damaged)
+        if (!damaged && player != null)
         {
             float posRatio = transform.position.x - player.transform.position.x;
             transform.localScale = new Vector3(posRatio / Mathf.Abs(posRatio), 1f, 1f);

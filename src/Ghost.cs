@@ -52,6 +52,12 @@ public class Ghost : MonoBehaviour
             player = GameObject.FindGameObjectWithTag("Player");
         }
 
+        // Nothing to face or follow until a player is in the scene
+        if (player == null)
+        {
+            return;
+        }
+
         // Face player
         if (!damaged)
         {

@@ -106,7 +106,7 @@ public class FloatingJoystick : Joystick
 
     void Start()
     {
-        background.gameObject.SetActive(true);
+        background.gameObject.SetActive(false);
     }
 
     public override void OnDrag(PointerEventData eventData)

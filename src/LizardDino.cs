@@ -47,7 +47,7 @@ public class LizardDino : MonoBehaviour
         {
             GetComponent<Animator>().SetTrigger("run");
 
-            if (player.transform.position.x < transform.position.x)
+            if (player == null || player.transform.position.x < transform.position.x)
             {
                 if (turnLeft)
                 {

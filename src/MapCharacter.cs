@@ -119,7 +119,7 @@ public class MapCharacter : MonoBehaviour
         else if (SaveData.LoadGame().levelNo == 10)
         {
             anim.SetTrigger("up");
-            transform.position = target8to9[0].transform.position;
+            transform.position = target8to9[1].transform.position;
         }
     }
 

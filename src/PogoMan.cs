@@ -75,7 +75,7 @@ public class PogoMan : MonoBehaviour {
 			{
 				anim.SetTrigger("run");
 				rb.constraints = RigidbodyConstraints2D.FreezePositionX;
-				rb.constraints = RigidbodyConstraints2D.FreezeRotation;
+				rb.constraints |= RigidbodyConstraints2D.FreezeRotation;
 				rush = true;
 			}
 		}

@@ -33,6 +33,14 @@ public class RewardAd : MonoBehaviour
         rewardBasedVideo.OnAdRewarded -= new EventHandler<Reward>(RewardPlayer);
         rewardBasedVideo.OnAdRewarded += new EventHandler<Reward>(RewardPlayer);
     }
+
+    // The video is a singleton that outlives the scene, so this instance's handlers leave with it.
+    void OnDestroy()
+    {
+        RewardBasedVideoAd rewardBasedVideo = RewardBasedVideoAd.Instance;
+        rewardBasedVideo.OnAdClosed -= new EventHandler<EventArgs>(GetNewAd);
+        rewardBasedVideo.OnAdRewarded -= new EventHandler<Reward>(RewardPlayer);
+    }
     IEnumerator EnableWatch()
     {
         yield return new WaitForSeconds(2f);

@@ -81,7 +81,7 @@ public class SurfBoard : MonoBehaviour
         colPos = Camera.main.ScreenToWorldPoint(Vector3.zero);
 
         //speed control
-        if (Input.GetKeyDown(KeyCode.A) || DirectionButton.dirLeft)
+        if (Input.GetKey(KeyCode.A) || DirectionButton.dirLeft)
         {
             canReduceSpeed = true;
         }

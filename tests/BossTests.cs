@@ -284,6 +284,7 @@ public class BossTests : GameTest
         Rigidbody2D[] webs = Fire("WebH");
         Assert.True(webs.Length == 2 && webs[1].velocity.x == -5f);
         Assert.True(Host.RunUntil(() => At(boss) == At(boss.midPos), 40f));
+        Club(boss);
         Host.RunSeconds(2f);
         webs = Fire("WebV");
         Assert.Equal(7, webs.Length);
@@ -357,6 +358,7 @@ public class BossTests : GameTest
         Assert.Equal(1f, boss.transform.localScale.x);
         Assert.True(Host.RunUntil(() => At(boss).y == 4f, 2f));
         Assert.True(Host.RunUntil(() => At(boss.lavaPlatform).x == At(boss).x, 1f));
+        Assert.True(boss.lavaPlatform.activeSelf);
         Assert.True(Host.RunUntil(() => Array.Exists(boss.upPos, p => At(p) == At(boss)), 3f));
         Assert.True(Host.RunUntil(() => At(boss).y < 0.6f, 3f));
 

@@ -69,6 +69,8 @@ public class DeviceTests : GameTest
         Assert.Equal(0.3f, At(wheel).x - x, 2);
         Assert.Equal(At(wheel).y + 0.95f, HeroAt.y, 2);
         Assert.Equal(5f, Fred.velocity.x);
+        // A second hit on the spent detonator leaves the wheel's course as the markers set it.
+        Object.Destroy(Prefabs.Trigger("Hit", -2.2f, 3.45f, 0.5f, 0.5f), 0.1f);
 
         // He runs off its front edge and falls; the second marker throws the wheel up, then down.
         Assert.True(Host.RunUntil(() => !wheel.GetComponent<BoxCollider2D>().enabled, 3f));

@@ -181,15 +181,22 @@ public class EnemyTests : GameTest
         Assert.InRange(At(edge).x, -4.8f, -4.75f);
     }
 
+    // A frog as its level holds it: its trigger box, a round foot on a body, and its hit effect.
+    static Frog AFrog(float x, float y)
+    {
+        Frog frog = Enemy<Frog>(x, y);
+        frog.gameObject.AddComponent<CircleCollider2D>().radius = 0.25f;
+        frog.gameObject.AddComponent<Rigidbody2D>();
+        frog.hitEffect = Prefabs.HitEffect();
+        return frog;
+    }
+
     [Fact]
     public void FrogJumpsTwoSecondsAfterEachLandingAndAClubHitKnocksItBack()
     {
         Level();
         Prefabs.Ground(10f, -0.5f, 10f, 1f);
-        Frog frog = Enemy<Frog>(0.8f, 0.25f);
-        frog.gameObject.AddComponent<CircleCollider2D>().radius = 0.25f;
-        frog.gameObject.AddComponent<Rigidbody2D>();
-        frog.hitEffect = Prefabs.HitEffect();
+        Frog frog = AFrog(0.8f, 0.25f);
         Host.Step();
         Club();
         Host.RunSeconds(0.3f);
@@ -204,6 +211,18 @@ public class EnemyTests : GameTest
             Assert.True((At(frog).x - x) * side > 0.5f);
             Assert.True(Host.RunUntil(() => At(frog).y < 0.26f, 2f));
         }
+    }
+
+    [Fact]
+    public void AClubbedFrogOnALedgeRecoversAfterItsBounces()
+    {
+        Level(2f, 1.5f);
+        Prefabs.Ground(6f, 0.5f, 14f, 1f);
+        Frog frog = AFrog(2.8f, 1.25f);
+        Host.Step();
+        Club();
+        Assert.False(frog.GetComponent<BoxCollider2D>().enabled);
+        Assert.True(Host.RunUntil(() => frog.GetComponent<BoxCollider2D>().enabled, 4f));
     }
 
     [Fact]

@@ -54,6 +54,10 @@ public class MapAdTests : GameTest
         Assert.Equal(new[] { "down", "idle" }, WalkTo(walker, walker.target6to7[0]));
         Host.RunSeconds(2.05f);
         Assert.Equal("7-1", Host.loadedScenes.Last());
+
+        walker = MapAt(10);
+        Assert.Equal(walker.target8to9[1].transform.position, walker.transform.position);
+        Assert.Equal(new[] { "up", "idle" }, WalkTo(walker, walker.target9to10[0]));
     }
 
     [Fact]
@@ -128,6 +132,22 @@ public class MapAdTests : GameTest
         ad.No();
         Host.Step();
         Assert.Equal(new[] { "Map", "Entry" }, Host.loadedScenes);
+    }
+
+    [Fact]
+    public void AGameOverSceneLoadedAgainAnswersTheVideoOnce()
+    {
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Host.RegisterScene("GameOver", () => GameOver(3));
+        Host.LoadScene("GameOver");
+        Host.Step();
+        Host.LoadScene("GameOver");
+        Host.Step();
+        Object.FindObjectOfType<RewardAd>().ShowAd();
+        Host.Step();
+        Assert.Equal(new[] { "GameOver", "GameOver", "Map" }, Host.loadedScenes);
+        Assert.Equal(3, AdHost.requested.Count);
+        Assert.Empty(Host.errors);
     }
 
     [Theory]

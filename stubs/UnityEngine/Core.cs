@@ -248,6 +248,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal readonly MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string methodName;
         internal object waitingOn;
         internal bool done;
 
@@ -316,7 +317,9 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             MethodInfo m = Messages.Find(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+            Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, null));
+            c.methodName = methodName;
+            return c;
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -329,10 +332,11 @@ namespace UnityEngine
             if (routine != null) routine.done = true;
         }
 
+        // As in the engine, a name stops only the coroutines started by that name.
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in coroutines)
-                if (c.routine.GetType().Name.StartsWith("<" + methodName + ">")) c.done = true;
+                if (c.methodName == methodName) c.done = true;
         }
 
         public void StopAllCoroutines()

@@ -272,6 +272,7 @@ namespace UnityEngine
         static void DestroyComponent(Component c)
         {
             if (c is Behaviour b && b.awoken && b.enabled && c.gameObject.activeInHierarchy) Invoke(b, "OnDisable", null);
+            if (c is Behaviour w && w.awoken) Invoke(w, "OnDestroy", null);
             c.destroyed = true;
             c.gameObject.components.Remove(c);
         }
@@ -285,6 +286,8 @@ namespace UnityEngine
                 if (g.activeInHierarchy)
                     foreach (Component c in g.components)
                         if (c is Behaviour b && b.awoken && b.enabled) Invoke(b, "OnDisable", null);
+                // As in the engine, OnDestroy reaches the behaviours of objects that were once active.
+                foreach (Component c in g.components) if (c is Behaviour b && b.awoken) Invoke(b, "OnDestroy", null);
                 foreach (Component c in g.components) { c.destroyed = true; if (c is MonoBehaviour mb) mb.StopAllCoroutines(); }
                 g.destroyed = true;
                 live.Remove(g);

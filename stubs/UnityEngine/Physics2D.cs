@@ -25,7 +25,9 @@ namespace UnityEngine
         public bool isTrigger;
         public Vector2 offset;
 
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        // As in the engine, a collider that is off or on an inactive object has an empty box.
+        public Bounds bounds { get { return isActiveAndEnabled ? Shape : new Bounds(); } }
+        internal virtual Bounds Shape { get { return new Bounds(transform.position, Vector3.zero); } }
 
         public Rigidbody2D attachedRigidbody
         {
@@ -54,7 +56,7 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
 
-        public override Bounds bounds
+        internal override Bounds Shape
         {
             get
             {
@@ -77,7 +79,7 @@ namespace UnityEngine
             }
         }
 
-        public override Bounds bounds
+        internal override Bounds Shape
         {
             get { return new Bounds(Center, new Vector3(WorldRadius * 2f, WorldRadius * 2f, 0f)); }
         }
@@ -123,6 +125,7 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
     }
 
@@ -341,7 +344,7 @@ namespace UnityEngine
         static void SendTo(Collider2D own, Collider2D other, string message, bool collision)
         {
             if (own.gameObject == null || own.gameObject.destroyed) return;
-            object arg = collision ? (object)new Collision2D { collider = other } : other;
+            object arg = collision ? (object)new Collision2D { collider = other, otherCollider = own } : other;
             Rigidbody2D rb = own.attachedRigidbody;
             Host.SendToObject(own.gameObject, message, arg);
             if (rb != null && rb.gameObject != own.gameObject && !rb.gameObject.destroyed) Host.SendToObject(rb.gameObject, message, arg);

@@ -59,6 +59,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
 
+        public static bool GetKey(KeyCode key) { return frameHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return frameDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return frameUp.Contains(key); }
 
