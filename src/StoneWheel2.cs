@@ -10,9 +10,19 @@ public class StoneWheel2 : StoneWheel
 {
     public bool grounded;
 
+    // The origins and position of the last frame the collider was on. The end of a ride switches
+    // it off, which empties its bounds, so the landing rays then start from these, moved with it.
+    RaycastOrigins lastOrigins;
+    Vector3 lastPosition;
+
     protected override Vector3 Land(Vector3 velocity)
     {
         grounded = false;
+        if (boxCollider.enabled)
+        {
+            lastOrigins = raycastOrigins;
+            lastPosition = transform.position;
+        }
         if (velocity.y > 0)
         {
             return velocity;
@@ -22,7 +32,8 @@ public class StoneWheel2 : StoneWheel
         // would find the wheel; the rays start a skin below its bottom instead and reach this
         // frame's fall plus a skin further.
         float rayLength = -velocity.y + skinWidth;
-        Vector2[] corners = { raycastOrigins.bottomLeft, raycastOrigins.bottomRight };
+        Vector2 shift = transform.position - lastPosition;
+        Vector2[] corners = { lastOrigins.bottomLeft + shift, lastOrigins.bottomRight + shift };
 
         foreach (Vector2 corner in corners)
         {

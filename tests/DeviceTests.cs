@@ -110,6 +110,33 @@ public class DeviceTests : GameTest
     }
 
     [Fact]
+    public void AfterTheRideTheWheelRollsOffTheFloorsEndAndResets()
+    {
+        // The device on a ledge (top 1) beside the wheel, over the floor (top 0) that ends at x 5.
+        Level(-1.2f, 1.5f);
+        Prefabs.Ground(-3.25f, 0.5f, 5.5f, 1f);
+        Detonator4 d = Switch<Detonator4>(-1f, 1.45f);
+        StoneWheel2 wheel = Wheel<StoneWheel2>(0f, 4f, d.transform);
+        d.theWheel = wheel.gameObject;
+        Host.RunSeconds(0.5f);
+
+        // Fred steps onto the landed wheel and rides it until he is past its front: the ride ends.
+        Prefabs.Swing(Hero);
+        Assert.True(Host.RunUntil(() => wheel.grounded, 1f));
+        Hold(KeyCode.RightArrow, 0.3f);
+        Assert.True(Fred.onWheel);
+        Assert.True(Host.RunUntil(() => !wheel.GetComponent<BoxCollider2D>().enabled, 3f));
+
+        // It rolls on until both corners are past the floor's end, drops and, below -8, is back.
+        Assert.True(Host.RunUntil(() => !wheel.grounded, 3f));
+        Assert.InRange(At(wheel).x, 5.4f, 5.6f);
+        Assert.True(Host.RunUntil(() => Shown(d) == "Idle", 3f));
+        Assert.Equal(0f, At(wheel).x);
+        Assert.InRange(At(wheel).y, 3.9f, 4f);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void ClubHitsSpawnOnePlatformAndPushTheDino()
     {
         Level(-2f, 0.5f);
