@@ -1,4 +1,4 @@
-// J29-J35: the bosses and the cutscenes around them, with Fred spawned by PlayerManager.
+// The bosses and the cutscenes around them, with Fred spawned by PlayerManager.
 using System;
 using System.Reflection;
 using Cinemachine;

@@ -1,4 +1,4 @@
-// J36-J39: the level intros, the volcano cutscene, the outro and the stage music.
+// The level intros, the volcano cutscene, the outro and the stage music.
 using System;
 using System.Collections.Generic;
 using System.Linq;

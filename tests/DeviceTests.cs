@@ -1,4 +1,4 @@
-// J15-J20: the devices of the levels: the bonus room, the detonators and their stone wheels, the
+// The devices of the levels: the bonus room, the detonators and their stone wheels, the
 // water stream, lava and bird platforms.
 using Cinemachine;
 using UnityEngine;

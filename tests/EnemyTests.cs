@@ -1,4 +1,4 @@
-// J25-J28 through the enemies as the levels hold them, near Fred as PlayerManager spawns him.
+// The enemies as the levels hold them, near Fred as PlayerManager spawns him.
 using UnityEngine;
 using Xunit;
 
@@ -25,7 +25,6 @@ public class EnemyTests : GameTest
         Host.Step(2);
     }
 
-    // J25
     [Fact]
     public void EnemyWakesWhenTheHeroNearsAndDiesOfOneClubHit()
     {
@@ -67,7 +66,6 @@ public class EnemyTests : GameTest
         Assert.True(enemy.isDead);
     }
 
-    // J26
     [Fact]
     public void BatSwoopsInItsDirection()
     {
@@ -165,7 +163,6 @@ public class EnemyTests : GameTest
         Assert.Equal("Ghost", look.sprite.name);
     }
 
-    // J27
     [Fact]
     public void LizardDinoWalksTurnsToTheHeroAndStopsAtEdgesAndWalls()
     {
@@ -295,7 +292,6 @@ public class EnemyTests : GameTest
         }
     }
 
-    // J28
     [Fact]
     public void MonkeyThrowsCoconutsAtTheHeroAndAClubSendsThemBack()
     {

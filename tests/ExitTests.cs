@@ -1,4 +1,4 @@
-// J14: stars and exits, reached by the hero PlayerManager spawns.
+// Stars and exits, reached by the hero PlayerManager spawns.
 using UnityEngine;
 using Xunit;
 

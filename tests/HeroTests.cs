@@ -1,4 +1,4 @@
-// J11-J13 through the heroes as PlayerManager spawns them: Controller2D's moves, ledges, bars and deaths.
+// The heroes as PlayerManager spawns them: Controller2D's moves, ledges, bars and deaths.
 using System.IO;
 using UnityEngine;
 using Xunit;

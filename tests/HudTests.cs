@@ -1,4 +1,4 @@
-// J4-J6: the level's HUD, its on-screen controls and the pause button, on a level with Fred.
+// The level's HUD, its on-screen controls and the pause button, on a level with Fred.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

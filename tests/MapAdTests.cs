@@ -1,4 +1,4 @@
-// J8-J10: the world map, the game over scene's rewarded video and the interstitial ad.
+// The world map, the game over scene's rewarded video and the interstitial ad.
 using System.Collections.Generic;
 using System.Linq;
 using GoogleMobileAds.Api;

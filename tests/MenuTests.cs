@@ -1,4 +1,4 @@
-// J1, J3, J7: the title screen, the control settings screen and the sound button.
+// The title screen, the control settings screen and the sound button.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// J2: the save file.
+// The save file.
 using System.IO;
 using UnityEngine;
 using Xunit;

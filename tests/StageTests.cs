@@ -1,4 +1,4 @@
-// J21-J24: breakables and rolling hazards, the camera helpers, the surf stage and the bird stage.
+// Breakables and rolling hazards, the camera helpers, the surf stage and the bird stage.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
