@@ -91,8 +91,8 @@ public class Boss9 : MonoBehaviour
         {
 
             GameObject player = GameObject.FindGameObjectWithTag("Player");
-            float x = transform.position.x - player.transform.position.x;
-            transform.localScale = new Vector3(x / Mathf.Abs(x) * 1, 1, 1);
+            float offsetX = transform.position.x - player.transform.position.x;
+            transform.localScale = new Vector3(offsetX / Mathf.Abs(offsetX) * 1, 1, 1);
         }
 
         // When the boss goes up, create the flaming bottom under him

@@ -111,10 +111,10 @@ public class BirdController : MonoBehaviour
                     source.PlayOneShot(hitClip);
                     StartCoroutine("ShootDelay");
 
-                    Rigidbody2D package = Instantiate(projectile, transform.GetChild(0).transform.position, Quaternion.identity);
+                    Rigidbody2D shot = Instantiate(projectile, transform.GetChild(0).transform.position, Quaternion.identity);
 
-                    package.gameObject.name = "Projectile";
-                    package.velocity = Vector3.right * 7;
+                    shot.gameObject.name = "Projectile";
+                    shot.velocity = Vector3.right * 7;
                  }
                 HitButton.hitting = false;
             }

@@ -162,12 +162,11 @@ public class BonusStage : MonoBehaviour
             GameObject.Find("SoundManager").GetComponent < Stage5Theme > ().enabled = false;
         }
 
-        // Disables every AudioSource on SoundManager. The loop variable hides the field only
-        // inside the loop, so the line after it enables this object's own source.
+        // Disables every AudioSource on SoundManager, then enables this object's own source.
         AudioSource[] sources = GameObject.Find("SoundManager").GetComponents<AudioSource>();
-        foreach(AudioSource source in sources)
+        foreach(AudioSource managerSource in sources)
         {
-            source.enabled = false;
+            managerSource.enabled = false;
         }
 
         source.enabled = true;
@@ -206,9 +205,9 @@ public class BonusStage : MonoBehaviour
         yield
         return new WaitForSeconds(0.3f);
         AudioSource[] sources = GameObject.Find("SoundManager").GetComponents <AudioSource>();
-        foreach (AudioSource source in sources)
+        foreach (AudioSource managerSource in sources)
         {
-            source.enabled = true;
+            managerSource.enabled = true;
         }
         //Stage 5 specific
         if (GameObject.Find("SoundManager").GetComponent < Stage5Theme > ())

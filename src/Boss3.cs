@@ -85,26 +85,26 @@ public class Boss3 : MonoBehaviour
         }
 
         Debug.DrawRay(new Vector3(minX, minY), Vector3.up * (maxY - minY), Color.red);
-        RaycastHit2D hitInfo = Physics2D.Raycast(new Vector3(minX, minY), Vector3.up, (maxY - minY), LayerMask.GetMask("Rock"));
-        RaycastHit2D hitInfo1 = Physics2D.Raycast(new Vector3(minX, minY), Vector3.up, (maxY - minY), LayerMask.GetMask("Default"));
-        if (hitInfo.collider != null)
+        RaycastHit2D rockHit = Physics2D.Raycast(new Vector3(minX, minY), Vector3.up, (maxY - minY), LayerMask.GetMask("Rock"));
+        RaycastHit2D projectileHit = Physics2D.Raycast(new Vector3(minX, minY), Vector3.up, (maxY - minY), LayerMask.GetMask("Default"));
+        if (rockHit.collider != null)
         {
-            if (hitInfo.collider.tag == "Rock" && odd == 1)
+            if (rockHit.collider.tag == "Rock" && odd == 1)
             {
-                hitInfo.collider.transform.gameObject.GetComponent<Rigidbody2D>().gravityScale = 0;
-                hitInfo.collider.transform.gameObject.GetComponent<Rigidbody2D>().velocity = new Vector3(-10, -1, 0);
+                rockHit.collider.transform.gameObject.GetComponent<Rigidbody2D>().gravityScale = 0;
+                rockHit.collider.transform.gameObject.GetComponent<Rigidbody2D>().velocity = new Vector3(-10, -1, 0);
                 StartCoroutine("CounterHit");
             }
         }
 
-        if(hitInfo1.collider != null)
+        if(projectileHit.collider != null)
         {
-            if(hitInfo1.collider.tag == "Projectile")
+            if(projectileHit.collider.tag == "Projectile")
             {
 
-                Destroy(hitInfo1.collider.transform.gameObject);
+                Destroy(projectileHit.collider.transform.gameObject);
                 StartCoroutine("CounterHit");
-                GameObject effect = Instantiate(hitEffect, hitInfo1.point, Quaternion.identity);
+                GameObject effect = Instantiate(hitEffect, projectileHit.point, Quaternion.identity);
                 Destroy(effect, 0.3f);
             }
         }

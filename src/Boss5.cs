@@ -258,8 +258,8 @@ public class Boss5 : MonoBehaviour
 		{
 			clipSource.PlayOneShot(damagedClip);
 			life = life - 1;
-			Vector3 enemyPos = other.transform.position - transform.position;
-			Vector3 hitPos = transform.position + enemyPos;
+			Vector3 posDiff = other.transform.position - transform.position;
+			Vector3 hitPos = transform.position + posDiff;
 
 			GameObject hit = Instantiate(hitEffect, hitPos, Quaternion.identity);
 			Destroy(hit, 0.3f);

@@ -189,8 +189,8 @@ public class Boss6 : MonoBehaviour
 		{
             clipSource.PlayOneShot(damagedClip);
             life = life - 1;
-			Vector3 enemyPos = collision.transform.position - transform.position;
-			Vector3 hitPos = transform.position + enemyPos;
+			Vector3 posDiff = collision.transform.position - transform.position;
+			Vector3 hitPos = transform.position + posDiff;
 			
 			GameObject hit = Instantiate(hitEffect, hitPos, Quaternion.identity);
 			Destroy(hit, 0.3f);

@@ -8,7 +8,7 @@ using UnityEngine;
 public class Detonator2 : MonoBehaviour
 {
     public GameObject platform;
-    GameObject obj;
+    GameObject spawnedPlatform;
     public static bool isCreated;
     public Sprite idle;
     public Sprite detonated;
@@ -36,7 +36,7 @@ public class Detonator2 : MonoBehaviour
     {
         if (other.gameObject.tag == "Hit" && isCreated == false)
         {
-            obj = Instantiate(platform, transform.GetChild(0).transform.position, Quaternion.identity);
+            spawnedPlatform = Instantiate(platform, transform.GetChild(0).transform.position, Quaternion.identity);
             isCreated = true;
         }
     }

@@ -71,10 +71,10 @@ public class Furby : MonoBehaviour
 
 	private void Jump()
 	{
-		bool radius = Physics2D.OverlapCircle(transform.position, 1f, LayerMask.GetMask("Player"));
+		bool playerNear = Physics2D.OverlapCircle(transform.position, 1f, LayerMask.GetMask("Player"));
 		BoxCollider2D col = GetComponent<BoxCollider2D>();
 
-		if (radius)
+		if (playerNear)
 		{
 			GameObject player = GameObject.FindGameObjectWithTag("Player");
 

@@ -12,7 +12,7 @@ public class Gargoyle : MonoBehaviour
     private bool playerFound;
     private GameObject player;
     
-    private GameObject obj;
+    private GameObject shot;
 
     // GFX
     private Animator anim;
@@ -46,8 +46,8 @@ public class Gargoyle : MonoBehaviour
 
         if (!damaged && player != null)
         {
-            float posRatio = transform.position.x - player.transform.position.x;
-            transform.localScale = new Vector3(posRatio / Mathf.Abs(posRatio), 1f, 1f);
+            float offsetX = transform.position.x - player.transform.position.x;
+            transform.localScale = new Vector3(offsetX / Mathf.Abs(offsetX), 1f, 1f);
         }
 
         if (playerFound && !damaged)
@@ -70,9 +70,9 @@ public class Gargoyle : MonoBehaviour
         {
             StopCoroutine("Shoot");
 
-            if (obj)
+            if (shot)
             {
-                Destroy(obj);
+                Destroy(shot);
             }
         }
     }
@@ -82,7 +82,7 @@ public class Gargoyle : MonoBehaviour
         // Cooldown navie
         yield return new WaitForSeconds(3f);
 
-        obj = Instantiate(projectile, transform.position, Quaternion.identity);
+        shot = Instantiate(projectile, transform.position, Quaternion.identity);
 
         yield return new WaitForSeconds(1f);
 

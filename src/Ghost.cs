@@ -44,7 +44,7 @@ public class Ghost : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        bool radiusPlayer = Physics2D.OverlapCircle(transform.position, 10f, LayerMask.GetMask("Player"));
+        bool playerInChaseRange = Physics2D.OverlapCircle(transform.position, 10f, LayerMask.GetMask("Player"));
         bool canTargetPlayer = Physics2D.OverlapCircle(transform.position, radius, LayerMask.GetMask("Player"));
 
         if (GameObject.FindGameObjectWithTag("Player"))
@@ -84,7 +84,7 @@ public class Ghost : MonoBehaviour
             col.enabled = true;
             rend.enabled = true;
 
-            if (radiusPlayer)
+            if (playerInChaseRange)
             {
                speed = 1f;
             }

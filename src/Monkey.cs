@@ -23,9 +23,9 @@ public class Monkey : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		bool radius = Physics2D.OverlapCircle(transform.position, controller.playerRadius, LayerMask.GetMask("Player"));
+		bool playerNear = Physics2D.OverlapCircle(transform.position, controller.playerRadius, LayerMask.GetMask("Player"));
 
-		if (radius && !anim.GetCurrentAnimatorStateInfo(0).IsName("MonkeyDeath"))
+		if (playerNear && !anim.GetCurrentAnimatorStateInfo(0).IsName("MonkeyDeath"))
 		{
 			if (!isCreated)
 			{

@@ -24,7 +24,7 @@ public class SurfBoard : MonoBehaviour
     float speed;
 
     public GameObject maxDistanceTarget;
-    Vector3 colPos;
+    Vector3 screenBottomLeft;
     bool canJump;
     public static bool grounded;
 
@@ -78,7 +78,7 @@ public class SurfBoard : MonoBehaviour
         }
 
         // World position of the screen's bottom-left corner, used as the left limit when braking.
-        colPos = Camera.main.ScreenToWorldPoint(Vector3.zero);
+        screenBottomLeft = Camera.main.ScreenToWorldPoint(Vector3.zero);
 
         //speed control
         if (Input.GetKey(KeyCode.A) || DirectionButton.dirLeft)
@@ -104,7 +104,7 @@ public class SurfBoard : MonoBehaviour
 			{
                 // Braking stops the board only while its left edge is more than 0.1 right of the
                 // screen's edge; at the edge it rides at 5 so it stays in view.
-                if (GetComponent<BoxCollider2D>().bounds.min.x > colPos.x + 0.1f)
+                if (GetComponent<BoxCollider2D>().bounds.min.x > screenBottomLeft.x + 0.1f)
                 {
                     speed = 0f;
                 }
