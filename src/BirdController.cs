@@ -98,7 +98,7 @@ public class BirdController : MonoBehaviour
 
             transform.GetChild(1).GetComponent<BoxCollider2D>().enabled = false;
            
-            rb.velocity = (Vector2)new Vector3(2, -4f);
+            rb.velocity = new Vector2(2, -4f);
             isDead = true;
         }
 

@@ -64,10 +64,7 @@ public class Boss3 : MonoBehaviour
             themeSource.enabled = false;
         }
 
-        Vector3 bottomRight = Camera.main.ViewportToWorldPoint(new Vector3(1,1, Camera.main.nearClipPlane));
-
-
-        colBlock.transform.position = bottomRight;
+        colBlock.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(1,1, Camera.main.nearClipPlane));
         if (GetComponent<SpriteRenderer>().sprite.name == "Boss2_1")
         {
            

@@ -47,8 +47,7 @@ public class Detonator4 : MonoBehaviour
             transform.GetChild(0).GetComponent<Animator>().enabled = false;
             transform.GetChild(0).GetComponent<BoxCollider2D>().enabled = true;
             theWheel.transform.GetChild(0).GetComponent<BoxCollider2D>().enabled = true;
-            int x = LayerMask.GetMask("Player");
-            wheel.passengerMask = x;
+            wheel.passengerMask = LayerMask.GetMask("Player");
         }
         else if(isDetonated == true)
         {

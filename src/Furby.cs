@@ -72,7 +72,6 @@ public class Furby : MonoBehaviour
 	private void Jump()
 	{
 		bool playerNear = Physics2D.OverlapCircle(transform.position, 1f, LayerMask.GetMask("Player"));
-		BoxCollider2D col = GetComponent<BoxCollider2D>();
 
 		if (playerNear)
 		{

@@ -86,7 +86,7 @@ public abstract class PlatformController : RaycastController
                 {
                     movedPassengers.Add(hit.transform);
                     float pushX = velocity.x - (hit.distance - skinWidth) * directionX;
-                    float pushY = -0.015f;
+                    float pushY = -skinWidth;
 
                     passengerMovement.Add(new PassengerMovement(hit.transform, new Vector3(pushX, pushY), false, true));
                 }

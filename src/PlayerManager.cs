@@ -67,9 +67,8 @@ public class PlayerManager : MonoBehaviour
         {
             if (GameObject.FindGameObjectWithTag("Player") != null)
             {
-                GameObject player = GameObject.FindGameObjectWithTag("Player");
                 // Tracking the hero keeps transform.position usable as the spawn point for a swap.
-                transform.position = player.transform.position;
+                transform.position = GameObject.FindGameObjectWithTag("Player").transform.position;
             }
         }
         else if (surfBoard)
@@ -147,7 +146,7 @@ public class PlayerManager : MonoBehaviour
         // lives from the save, not from Controller2D.lifeCount.
         if (SaveData.LoadGame().lifeCount > 0)
         {
-            SceneManager.LoadSceneAsync("" + SceneManager.GetActiveScene().name);
+            SceneManager.LoadSceneAsync(SceneManager.GetActiveScene().name);
         }
         else
         {

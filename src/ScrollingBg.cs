@@ -25,8 +25,7 @@ public class ScrollingBg : MonoBehaviour
 
     private void LateUpdate()
     {
-        Vector3 screenPoint = Camera.main.ScreenToWorldPoint(Vector3.zero);
-        float leftScreenPointXAsWorld = screenPoint.x;
+        float leftScreenPointXAsWorld = Camera.main.ScreenToWorldPoint(Vector3.zero).x;
 
         // The target is the left screen edge minus the tile width: with the edge at x = -10 and a
         // width of 20, the tile moves toward -30 at 5 units per second.

@@ -16,8 +16,7 @@ public class SoundButton : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        SpriteState spriteState = new SpriteState();
-        spriteState = GetComponent<Button>().spriteState;
+        SpriteState spriteState = GetComponent<Button>().spriteState;
 
         if (AudioListener.volume == 0)
         {

@@ -5,8 +5,7 @@ public class Stage3Theme : MonoBehaviour
 {
     void Start()
     {
-        GameObject[] musicCount = GameObject.FindGameObjectsWithTag("SoundManager");
-        if (musicCount.Length > 1)
+        if (GameObject.FindGameObjectsWithTag("SoundManager").Length > 1)
         {
             Destroy(this.gameObject);
         }

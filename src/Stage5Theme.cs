@@ -8,8 +8,7 @@ public class Stage5Theme : MonoBehaviour
     {
         introSource.enabled = true;
         themeSource.enabled = false;
-        GameObject[] musicCount = GameObject.FindGameObjectsWithTag("SoundManager");
-        if (musicCount.Length > 1)
+        if (GameObject.FindGameObjectsWithTag("SoundManager").Length > 1)
         {
             Destroy(this.gameObject);
         }
