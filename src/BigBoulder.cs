@@ -12,7 +12,7 @@ public class BigBoulder : MonoBehaviour
     private SpriteRenderer renderer;
     private float speed;
     public GameObject tempCol;
-    private bool enabled;
+    private bool tempColShown;
     private bool lockBoulder;
 
     // Start is called before the first frame update
@@ -20,7 +20,7 @@ public class BigBoulder : MonoBehaviour
     {
         lockBoulder = false;
         speed = 0f;
-        enabled = false;
+        tempColShown = false;
         tempCol.SetActive(false);
         anim = GetComponent<Animator>();
         col = GetComponent<BoxCollider2D>();
@@ -58,10 +58,10 @@ public class BigBoulder : MonoBehaviour
             if(speed ==3f && !lockBoulder)
             {
                 anim.enabled = true;
-                if (!enabled)
+                if (!tempColShown)
                 {
                     StartCoroutine("EnableCol");
-                    enabled = true;
+                    tempColShown = true;
                 }
             }
             

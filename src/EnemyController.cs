@@ -33,9 +33,9 @@ public class EnemyController : MonoBehaviour
     private void Update()
     {
         // Allow movement if player is in vision range
-        bool player = Physics2D.OverlapCircle(transform.position, playerRadius, LayerMask.GetMask("Player"));
+        bool playerNear = Physics2D.OverlapCircle(transform.position, playerRadius, LayerMask.GetMask("Player"));
 
-        if (player)
+        if (playerNear)
         {
             allowMovement = true;
         }
@@ -56,9 +56,7 @@ public class EnemyController : MonoBehaviour
 
             // Play death sequence
             speed = 0;
-            Collider2D[] col = GetComponents<Collider2D>();
-
-            foreach(Collider2D c in col)
+            foreach(Collider2D c in GetComponents<Collider2D>())
             {
                 c.enabled = false;
             }
@@ -103,9 +101,9 @@ public class EnemyController : MonoBehaviour
                 StartCoroutine("RigidbodyReset");
                 hasShell = false;
             }
-            Vector3 hitPos = other.transform.position - transform.position;
-            Vector3 newPos = transform.position + hitPos;
-            GameObject hitObject = Instantiate(hitEffect, newPos, Quaternion.identity);
+            Vector3 posDiff = other.transform.position - transform.position;
+            Vector3 hitPos = transform.position + posDiff;
+            GameObject hitObject = Instantiate(hitEffect, hitPos, Quaternion.identity);
             Destroy(hitObject, 0.3f);
         }
     }

@@ -213,9 +213,9 @@ public class FinalBoss : MonoBehaviour
             StartCoroutine("Damage");
 
             // Create hit particles
-            Vector3 hitPos = collision.transform.position - transform.position;
-            Vector3 newPos = transform.position + hitPos;
-            GameObject hitObject = Instantiate(hitEffect, newPos, Quaternion.identity);
+            Vector3 posDiff = collision.transform.position - transform.position;
+            Vector3 hitPos = transform.position + posDiff;
+            GameObject hitObject = Instantiate(hitEffect, hitPos, Quaternion.identity);
 
             Destroy(hitObject, 0.3f);
             damaged = true;
